@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace ReceiptLogging{
+	/// <summary>
+	/// Buffers header, line-item and message text per instance, but all instances share the same
+	/// three static writers and files, so every access to them goes through the one static syncRoot
+	/// lock.
+	/// </summary>
+	internal class ReceiptLogger : IDisposable
+	{
+		private string prefix;
+
+		/// <summary>
+		/// The three paths start as string.Empty and are filled on first use by their properties,
+		/// so an empty path here means not yet computed.
+		/// </summary>
+		private static string messageLogPath;
+
+		private static string headerLogPath;
+
+		private static string detailLogPath;
+
+		private List<string> headerLines;
+
+		private List<string> detailLines;
+
+		private List<string> messageLines;
+
+		private static object syncRoot;
+
+		private static StreamWriter messageWriter;
+
+		private static StreamWriter headerWriter;
+
+		private static StreamWriter detailWriter;
+
+		public string Prefix
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get
+			{
+				return this.prefix;
+			}
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			set
+			{
+				this.prefix = value;
+			}
+		}
+
+		private static string MessageLogPath
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get
+			{
+				// Resolved once under the documents folder and cached for the life of the process.
+				if (ReceiptLogger.messageLogPath == string.Empty)
+				{
+					ReceiptLogger.messageLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.OhlPc8OrKq(130));
+				}
+				return ReceiptLogger.messageLogPath;
+			}
+		}
+
+		private static string HeaderLogPath
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get
+			{
+				if (ReceiptLogger.headerLogPath == string.Empty)
+				{
+					ReceiptLogger.headerLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.OhlPc8OrKq(160));
+				}
+				return ReceiptLogger.headerLogPath;
+			}
+		}
+
+		private static string DetailLogPath
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get
+			{
+				if (ReceiptLogger.detailLogPath == string.Empty)
+				{
+					ReceiptLogger.detailLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.OhlPc8OrKq(196));
+				}
+				return ReceiptLogger.detailLogPath;
+			}
+		}
+
+		/// <summary>
+		/// Closes every shared writer, not just this instance's; any other instance's next flush
+		/// reopens the file in append mode.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void CloseWriters()
+		{
+			if (ReceiptLogger.detailWriter != null)
+			{
+				ReceiptLogger.detailWriter.Close();
+				ReceiptLogger.detailWriter = null;
+			}
+			if (ReceiptLogger.headerWriter != null)
+			{
+				ReceiptLogger.headerWriter.Close();
+				ReceiptLogger.headerWriter = null;
+			}
+			if (ReceiptLogger.messageWriter != null)
+			{
+				ReceiptLogger.messageWriter.Close();
+				ReceiptLogger.messageWriter = null;
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void FlushMessages()
+		{
+			if (!Selvaren.Net.Workstation.EnableLog)
+			{
+				return;
+			}
+			lock (ReceiptLogger.syncRoot)
+			{
+				// Returning inside the lock still releases it; an empty buffer never opens the
+				// file.
+				if (this.messageLines.Count == 0)
+				{
+					return;
+				}
+				foreach (string text in this.messageLines)
+				{
+					// The writer is opened lazily inside the loop so nothing is created on disk
+					// until there is at least one line to write.
+					if (ReceiptLogger.messageWriter == null)
+					{
+						ReceiptLogger.messageWriter = File.AppendText(ReceiptLogger.MessageLogPath);
+					}
+					ReceiptLogger.messageWriter.WriteLine(text);
+				}
+				// The buffer is cleared only after every line was written; if a write throws, the
+				// lines stay queued and are written again on the next flush.
+				this.messageLines.Clear();
+				ReceiptLogger.messageWriter.Flush();
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void FlushHeaders()
+		{
+			if (!Selvaren.Net.Workstation.EnableLog)
+			{
+				return;
+			}
+			lock (ReceiptLogger.syncRoot)
+			{
+				if (this.headerLines.Count == 0)
+				{
+					return;
+				}
+				foreach (string text in this.headerLines)
+				{
+					if (ReceiptLogger.headerWriter == null)
+					{
+						// Existence is checked before AppendText, because AppendText creates the
+						// file and the check would then always succeed.
+						bool flag = File.Exists(ReceiptLogger.HeaderLogPath);
+						ReceiptLogger.headerWriter = File.AppendText(ReceiptLogger.HeaderLogPath);
+						// The column heading goes only into a brand-new file; a file that already
+						// exists keeps its first line and is appended to.
+						if (!flag)
+						{
+							// Uses the same format string as QueueHeader, so the heading line
+							// lines up with the five header columns.
+							ReceiptLogger.headerWriter.WriteLine(string.Format(Localization.Strings.OhlPc8OrKq(232), new object[]
+							{
+								Localization.Strings.OhlPc8OrKq(274),
+								Localization.Strings.OhlPc8OrKq(282),
+								Localization.Strings.OhlPc8OrKq(310),
+								Localization.Strings.OhlPc8OrKq(332),
+								Localization.Strings.OhlPc8OrKq(356)
+							}));
+						}
+					}
+					ReceiptLogger.headerWriter.WriteLine(text);
+				}
+				this.headerLines.Clear();
+				ReceiptLogger.headerWriter.Flush();
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void FlushDetails()
+		{
+			if (!Selvaren.Net.Workstation.EnableLog)
+			{
+				return;
+			}
+			lock (ReceiptLogger.syncRoot)
+			{
+				if (this.detailLines.Count == 0)
+				{
+					return;
+				}
+				foreach (string text in this.detailLines)
+				{
+					if (ReceiptLogger.detailWriter == null)
+					{
+						// Same ordering as in FlushHeaders: check existence first, then open, then
+						// write the nine-column heading only for a new file.
+						bool flag = File.Exists(ReceiptLogger.DetailLogPath);
+						ReceiptLogger.detailWriter = File.AppendText(ReceiptLogger.DetailLogPath);
+						if (!flag)
+						{
+							ReceiptLogger.detailWriter.WriteLine(string.Format(Localization.Strings.OhlPc8OrKq(390), new object[]
+							{
+								Localization.Strings.OhlPc8OrKq(274),
+								Localization.Strings.OhlPc8OrKq(282),
+								Localization.Strings.OhlPc8OrKq(310),
+								Localization.Strings.OhlPc8OrKq(332),
+								Localization.Strings.OhlPc8OrKq(464),
+								Localization.Strings.OhlPc8OrKq(488),
+								Localization.Strings.OhlPc8OrKq(500),
+								Localization.Strings.OhlPc8OrKq(534),
+								Localization.Strings.OhlPc8OrKq(548)
+							}));
+						}
+					}
+					ReceiptLogger.detailWriter.WriteLine(text);
+				}
+				this.detailLines.Clear();
+				ReceiptLogger.detailWriter.Flush();
+			}
+		}
+
+		/// <summary>
+		/// Unlike the Queue methods this writes straight to the file and flushes at once; any I/O
+		/// failure is swallowed so logging never breaks the caller.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void LogMessage(string message, int code)
+		{
+			if (!Selvaren.Net.Workstation.EnableLog)
+			{
+				return;
+			}
+			lock (ReceiptLogger.syncRoot)
+			{
+				try
+				{
+					if (ReceiptLogger.messageWriter == null)
+					{
+						ReceiptLogger.messageWriter = File.AppendText(ReceiptLogger.MessageLogPath);
+					}
+					// Shares its format with QueueMessage, except that the third value here is the
+					// numeric code rather than a detail string.
+					ReceiptLogger.messageWriter.WriteLine(string.Format(Localization.Strings.OhlPc8OrKq(616), message, System.DateTime.Now.ToString(), code));
+					ReceiptLogger.messageWriter.Flush();
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void QueueMessage(string message, string detail)
+		{
+			if (!Selvaren.Net.Workstation.EnableLog)
+			{
+				return;
+			}
+			lock (ReceiptLogger.syncRoot)
+			{
+				// Only buffered; nothing reaches the file until FlushMessages is called.
+				this.messageLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(616), message, System.DateTime.Now.ToString(), detail));
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void QueueHeader(Selvaren.Model.netReceiptHeader header)
+		{
+			if (!Selvaren.Net.Workstation.EnableLog)
+			{
+				return;
+			}
+			lock (ReceiptLogger.syncRoot)
+			{
+				// The timestamp is taken when the line is queued, not when it is flushed.
+				this.headerLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(232), new object[]
+				{
+					this.Prefix,
+					System.DateTime.Now.ToString(),
+					header.Serial_no,
+					header.Receipt_no,
+					header.Receipt_time.ToString()
+				}));
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal void QueueDetails(List<Selvaren.Model.netReceiptDetail> details)
+		{
+			if (!Selvaren.Net.Workstation.EnableLog)
+			{
+				return;
+			}
+			lock (ReceiptLogger.syncRoot)
+			{
+				// A null list throws here, inside the lock, and nothing is queued for that call.
+				foreach (Selvaren.Model.netReceiptDetail netReceiptDetail in details)
+				{
+					// Rows with Unit 87 store Weight_quantity in thousandths and are logged
+					// divided by 1000, so 1250 is written as 1.25; all other rows log the raw
+					// value with a different format.
+					if (netReceiptDetail.Unit == 87)
+					{
+						this.detailLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(642), new object[]
+						{
+							this.Prefix,
+							System.DateTime.Now.ToString(),
+							netReceiptDetail.Serial_no,
+							netReceiptDetail.Receipt_no,
+							netReceiptDetail.Product_id,
+							netReceiptDetail.Name,
+							(float)netReceiptDetail.Weight_quantity / 1000f,
+							netReceiptDetail.Price,
+							netReceiptDetail.Total_price,
+							Localization.Strings.OhlPc8OrKq(730)
+						}));
+					}
+					else
+					{
+						this.detailLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(736), new object[]
+						{
+							this.Prefix,
+							System.DateTime.Now.ToString(),
+							netReceiptDetail.Serial_no,
+							netReceiptDetail.Receipt_no,
+							netReceiptDetail.Product_id,
+							netReceiptDetail.Name,
+							netReceiptDetail.Weight_quantity,
+							netReceiptDetail.Price,
+							netReceiptDetail.Total_price,
+							Localization.Strings.OhlPc8OrKq(818)
+						}));
+					}
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void Dispose()
+		{
+			// Dispose closes the static writers shared by all instances, not per-instance
+			// resources.
+			ReceiptLogger.CloseWriters();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public ReceiptLogger()
+		{
+			this.headerLines = new List<string>();
+			this.detailLines = new List<string>();
+			this.messageLines = new List<string>();
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		static ReceiptLogger()
+		{
+			// Empty strings, not null, are the "not yet computed" marker the path properties test
+			// for.
+			ReceiptLogger.messageLogPath = string.Empty;
+			ReceiptLogger.headerLogPath = string.Empty;
+			ReceiptLogger.detailLogPath = string.Empty;
+			ReceiptLogger.syncRoot = new object();
+			ReceiptLogger.messageWriter = null;
+			ReceiptLogger.headerWriter = null;
+			ReceiptLogger.detailWriter = null;
+		}
+	}
+}

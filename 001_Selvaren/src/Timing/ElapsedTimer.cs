@@ -1,0 +1,24 @@
+using System;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+
+namespace Timing
+{
+    /// <summary>
+    /// Measures whole seconds since the last Restart. Before the first Restart it counts from
+    /// DateTime.MinValue and returns a very large value.
+    /// </summary>
+    class ElapsedTimer
+    {
+        DateTime updateTime;
+        internal int GetElapsedSeconds()
+        {
+            return (int)DateTime.Now.Subtract(updateTime).TotalSeconds;
+        }
+        internal void Restart()
+        {
+            updateTime = DateTime.Now;
+        }
+
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+
+namespace ExcelImport
+{
+    /// <summary>
+    /// Reads the first sheet of an Excel workbook into a DataTable of strings, with row one as the
+    /// column names.
+    /// </summary>
+    internal class ExcelReader
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static int GetColumnIndex(Cell e)
+        {
+            // Uses only the first letter of the reference, so "A1" gives 0 and "C7" gives 2;
+            // columns beyond Z share indexes with A to Z.
+            return e.CellReference.Value[0] - 65;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static string GetCellValue(SpreadsheetDocument e, Cell m)
+        {
+            SharedStringTablePart sharedStringTablePart = e.WorkbookPart.SharedStringTablePart;
+            string text = m.CellValue.InnerXml;
+            // Shared-string cells hold an index into the workbook's string table instead of the
+            // text itself.
+            if (m.DataType != null && m.DataType.Value == CellValues.SharedString)
+            {
+                text = sharedStringTablePart.SharedStringTable.ChildElements[int.Parse(text)].InnerText;
+            }
+            return text;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static DataTable ReadSheetToTable(string e)
+        {
+            DataTable dataTable = new DataTable();
+            int num;
+            int num2;
+            using (SpreadsheetDocument spreadsheetDocument = SpreadsheetDocument.Open(e, false))
+            {
+                WorkbookPart workbookPart = spreadsheetDocument.WorkbookPart;
+                // Only the first sheet in workbook order is read; any other sheets are ignored.
+                string id = spreadsheetDocument.WorkbookPart.Workbook.GetFirstChild<Sheets>().Elements<Sheet>().First<Sheet>().Id.Value;
+                IEnumerable<Row> enumerable = ((WorksheetPart)spreadsheetDocument.WorkbookPart.GetPartById(id)).Worksheet.GetFirstChild<SheetData>().Descendants<Row>();
+                num2 = 0;
+                // The header row ends at its first empty cell, and that count limits which columns
+                // are kept in later rows.
+                foreach (OpenXmlElement openXmlElement in enumerable.ElementAt(0))
+                {
+                    Cell cell = (Cell)openXmlElement;
+                    if (cell.CellValue.Text == "")
+                    {
+                        break;
+                    }
+                    num2++;
+                    dataTable.Columns.Add(ExcelReader.GetCellValue(spreadsheetDocument, cell));
+                }
+                // Count and ElementAt walk the row sequence again on every pass, so the work grows
+                // with the square of the row count.
+                for (int i = 1; i < enumerable.Count<Row>(); i++)
+                {
+                    DataRow dataRow = dataTable.NewRow();
+                    foreach (OpenXmlElement openXmlElement in enumerable.ElementAt(i))
+                    {
+                        Cell cell = (Cell)openXmlElement;
+                        num = ExcelReader.GetColumnIndex(cell);
+                        // Cells to the right of the last header column are dropped.
+                        if (num < num2)
+                        {
+                            dataRow[num] = ExcelReader.GetCellValue(spreadsheetDocument, cell);
+                        }
+                    }
+                    dataTable.Rows.Add(dataRow);
+                }
+            }
+            return dataTable;
+        }
+
+    }
+}
