@@ -198,6 +198,15 @@ namespace Protocol
             }
         }
 
+        /// <summary>
+        /// Runs the record once through the binary encoder and discards the bytes.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void Warmup(Selvaren.Model.netPLU plu)
+        {
+            PluToBytes(plu);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] EncodeLittleEndianInt(int value, int length)
         {

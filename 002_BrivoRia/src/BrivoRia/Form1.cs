@@ -161,7 +161,7 @@ namespace BrivoRia
                 // The watcher is started before its log handler is attached, so a message raised
                 // in between is not shown in the log.
                 watcher.Start();
-                watcher.AddLogMessage(new InvoiceFileWatcher.LogMessageHandler(watcher_LogMessage));
+                watcher.AddMessageHandler(new InvoiceFileWatcher.LogMessageHandler(watcher_LogMessage));
                 manager.LoadWorkstations();
                 lvwComputers.ItemSelectionChanged += new ListViewItemSelectionChangedEventHandler(lvwComputers_ItemSelectionChanged);
                 lvwComputers.ItemChecked += new ItemCheckedEventHandler(lvwComputers_ItemChecked);
@@ -311,10 +311,10 @@ namespace BrivoRia
             BrivoRia.Forms.frmScaleInfo frm = new BrivoRia.Forms.frmScaleInfo();
             if (frm.ShowDialog(this) == DialogResult.OK)
             {
-                // The terminal list is saved only when the add returns Message_Sent. Any other
+                // The terminal list is saved only when the add returns OK. Any other
                 // result is written to the log as the enum name and nothing is saved.
                 CommandResult s = manager.AddWorkstation(frm.IPAddress, frm.Port, true);
-                if (s == CommandResult.Message_Sent)
+                if (s == CommandResult.OK)
                 {
                     manager.SaveWorkstations();
                 }
@@ -378,7 +378,7 @@ namespace BrivoRia
                     // Each terminal is sent the local time at the moment of its own send, so
                     // terminals later in the list get slightly later times.
                     CommandResult s = item.SendDateTime(DateTime.Now);
-                    if (s == CommandResult.Message_Sent)
+                    if (s == CommandResult.OK)
                         AddLogWindows(item, StringTable.ResourceStrings.Get(4506));
                     else
                         AddLogWindows(item, s.ToString());
@@ -397,8 +397,8 @@ namespace BrivoRia
         private void btnPing_Click(object sender, EventArgs e)
         {
             // Ping runs on the UI thread and contacts each checked terminal in turn, so the form
-            // does not respond until every terminal answers or fails. The ref values carry over
-            // between terminals, so a terminal that fails keeps the previous terminal's values.
+            // does not respond until every terminal answers or fails. Each call resets its out
+            // values first, so a terminal that fails reports its own -1 and empty values.
             string version = string.Empty;
             string BarCod = string.Empty;
             int time = 0;
@@ -407,8 +407,8 @@ namespace BrivoRia
                 return;
             foreach (Workstation item in list)
             {
-                CommandResult s = item.SendPing(ref time, ref version, ref BarCod);
-                if (s == CommandResult.Message_Sent)
+                CommandResult s = item.SendPing(out time, out version, out BarCod);
+                if (s == CommandResult.OK)
                     AddLogWindows(item, string.Format("در زمان {0} ثانیه {1} و نسخه دیتابیس {2} و نسخه برنامه {3}", item.IPAddress, time, version, BarCod));
                 else
                     AddLogWindows(item, s.ToString());
@@ -444,13 +444,13 @@ namespace BrivoRia
         private void SettingCommand()
         {
 
-            SettingsStore.WifiSetting.LoadSettings();
-            GlobalData.DatabaseName = SettingsStore.WifiSetting.DatabaseName;
-            GlobalData.DataServer = SettingsStore.WifiSetting.DatabaseServer;
-            GlobalData.UserID = SettingsStore.WifiSetting.UserId;
-            GlobalData.Password = SettingsStore.WifiSetting.Password;
-            GlobalData.DirectConnectionString = SettingsStore.WifiSetting.DirectConnectionString;
-            GlobalData.IsDirectConnectionString = SettingsStore.WifiSetting.IsDirectConnectionString;
+            NOUB4dgb0aD36OBypF.SettingsStore.LoadSettings();
+            GlobalData.DatabaseName = NOUB4dgb0aD36OBypF.SettingsStore.DatabaseName;
+            GlobalData.DataServer = NOUB4dgb0aD36OBypF.SettingsStore.DatabaseServer;
+            GlobalData.UserID = NOUB4dgb0aD36OBypF.SettingsStore.UserId;
+            GlobalData.Password = NOUB4dgb0aD36OBypF.SettingsStore.Password;
+            GlobalData.DirectConnectionString = NOUB4dgb0aD36OBypF.SettingsStore.DirectConnectionString;
+            GlobalData.IsDirectConnectionString = NOUB4dgb0aD36OBypF.SettingsStore.IsDirectConnectionString;
             if (!GlobalData.IsDirectConnectionString)
             {
                 GlobalData.UpdateConnectionString();
@@ -471,8 +471,8 @@ namespace BrivoRia
                 return;
             foreach (Workstation item in list)
             {
-                CommandResult s = item.GetWorkstationSoftwareVersion(ref version, ref versiondb);
-                if (s == CommandResult.Message_Sent)
+                CommandResult s = item.GetWorkstationSoftwareVersion(out version, out versiondb);
+                if (s == CommandResult.OK)
                     AddLogWindows(item, string.Format("پیام فعال سازی {0} نسخه دیتابیس {1}", version, versiondb));
                 else
                     AddLogWindows(item, s.ToString());
@@ -578,10 +578,10 @@ namespace BrivoRia
                     {
                         // Deactivated terminals are skipped and logged. The whole list is sent to
                         // every other terminal one after another.
-                        if (item.WorkstationStatus != WorkstationStatus.Deactived)
+                        if (item.WorkstationStatus != WorkstationStatus.Unavailable)
                         {
-                            CommandResult s =  item.SendPLUAll(m_Change_List,ref kala);
-                            if (s == CommandResult.Message_Sent)
+                            CommandResult s =  item.SendPLUAll(m_Change_List,out kala);
+                            if (s == CommandResult.OK)
                             {
                                     this.AddLogWindows(item, string.Format("کالا با موفقیت ارسال شد", kala));
                             }

@@ -146,10 +146,9 @@ namespace NOUB4dgb0aD36OBypF
                 // writes it back under the same name.
                 SetDataPath(GetRegistryKey().GetValue("UserName", "").ToString());
                 UserId = GetRegistryKey().GetValue("UserID", "").ToString();
-                // The cast expects a value stored as a string that says True or False, which is
-                // how SaveSettings writes a bool; any other stored text throws and the method
-                // returns false.
-                IsDirectConnectionString = (bool)GetRegistryKey().GetValue("IsDirectConnectionString", false);
+                // SaveSettings stores the bool as the text True or False, so it is converted back;
+                // any other stored text throws and the method returns false.
+                IsDirectConnectionString = Convert.ToBoolean(GetRegistryKey().GetValue("IsDirectConnectionString", false));
                 DirectConnectionString = GetRegistryKey().GetValue("DirectConnectionString", "").ToString();
                 return true;
             }

@@ -42,7 +42,7 @@ namespace ProductFileImport
                     };
                     // The unit text is compared exactly, so any value that is not one of the two
                     // known words gets 65.
-                    if (array2[10] == "اصلی")
+                    if (array2[10] == "اصلي")
                     {
                         item.unit = 87;
                     }

@@ -75,26 +75,27 @@ namespace WorkstationFileSync
 
         private void FileSystemWatcher_Created(object sender, FileSystemEventArgs e)
         {
-            // The path is lowered so the suffix checks ignore case; the lowered name is also what
-            // gets read and deleted.
+            // The path is lowered so the suffix checks ignore case; the file is read and deleted
+            // under its own name, since the folder's path may hold capitals on a file system that
+            // tells case apart.
             string fileName = e.FullPath.ToLower();
             // This check stands alone, not in the else chain below, so a name matching both the
             // all and single suffixes would be queued twice.
             if (fileName.EndsWith(Constants.FILE_PLU_ALL))
             {
-                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessPluAllFile), fileName);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessPluAllFile), e.FullPath);
             }
             if (fileName.EndsWith (Constants.FILE_PLU_SINGLE))
             {
-                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessPluSingleFile), fileName);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessPluSingleFile), e.FullPath);
             }
             else if (fileName.EndsWith(Constants.FILE_SETTING))
             {
-                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessSettingFile), fileName);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessSettingFile), e.FullPath);
             }
             else if (fileName.EndsWith(Constants.FILE_USER))
             {
-                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessUserFile), fileName);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ProcessUserFile), e.FullPath);
             }
         }
 
@@ -188,8 +189,7 @@ namespace WorkstationFileSync
         private void SendPluAll(string[] ips, netPLU[] lst)
         {
             bool isMustStart;
-            // Passed by ref to every send, so a value set by one workstation becomes the input for
-            // the next.
+            // Each send overwrites it with the count that workstation took.
             int memory = 0;
             try
             {
@@ -204,15 +204,15 @@ namespace WorkstationFileSync
                         RaiseMessage(string.Format("دستگاه با ایپی {0} یافت نشد", ip));
                         continue;
                     }
-                    if (work.WorkstationStatus == WorkstationStatus.Online)
+                    if (work.WorkstationStatus == WorkstationStatus.ReadingInvoices)
                     {
                         isMustStart = true;
                         work.StopReadingInvoice();
                     }
-                    CommandResult cmdRes = work.SendPLUAll(lst.ToList<netPLU>(), ref memory);
-                    if (cmdRes != CommandResult.Accept)
+                    CommandResult cmdRes = work.SendPLUAll(lst.ToList<netPLU>(), out memory);
+                    if (cmdRes != CommandResult.OK)
                     {
-                        if (cmdRes == CommandResult.Error)
+                        if (cmdRes == CommandResult.ExceptionError)
                             RaiseMessage(work.LastError);
                         else
                             RaiseMessage(cmdRes.ToString());
@@ -249,7 +249,7 @@ namespace WorkstationFileSync
                         RaiseMessage(string.Format("دستگاه با ایپی {0} یافت نشد", ip));
                         continue;
                     }
-                    if (work.WorkstationStatus == WorkstationStatus.Online)
+                    if (work.WorkstationStatus == WorkstationStatus.ReadingInvoices)
                     {
                         isMustStart = true;
                         work.StopReadingInvoice();
@@ -257,9 +257,9 @@ namespace WorkstationFileSync
                     foreach (netPLU p in lst)
                     {
                         CommandResult cmdRes = work.SendPLUSingle(p);
-                        if (cmdRes != CommandResult.Accept)
+                        if (cmdRes != CommandResult.OK)
                         {
-                            if (cmdRes == CommandResult.Error)
+                            if (cmdRes == CommandResult.ExceptionError)
                                 RaiseMessage(work.LastError);
                             else
                                 RaiseMessage(cmdRes.ToString());
@@ -294,7 +294,7 @@ namespace WorkstationFileSync
                     {
                         continue;
                     }
-                    if (work.WorkstationStatus == WorkstationStatus.Online)
+                    if (work.WorkstationStatus == WorkstationStatus.ReadingInvoices)
                     {
                         isMustStart = true;
                         work.StopReadingInvoice();
@@ -418,11 +418,11 @@ namespace WorkstationFileSync
             lst.Password = members[1];
             if (members[2].ToUpper().Equals("YES"))
             {
-                lst.Role = ConstDefines.UserRole.AdminUser;
+                lst.Role = Selvaren.Model.ConstDefines.UserRole.AdminUser;
             }
             else
             {
-                lst.Role = ConstDefines.UserRole.NormalUser;
+                lst.Role = Selvaren.Model.ConstDefines.UserRole.NormalUser;
             }
 
             return lst;

@@ -77,8 +77,8 @@ namespace WorkstationManagement
                 writer.Close();
                 // The value handed to SetDataPath is the serialized XML text itself, not a file
                 // path. LoadWorkstations reads it back as XML.
-                NOUB4dgb0aD36OBypF.NRioOSaki0f0TaoTjR.SetDataPath(sb.ToString());
-                NOUB4dgb0aD36OBypF.NRioOSaki0f0TaoTjR.SaveSettings();
+                NOUB4dgb0aD36OBypF.SettingsStore.SetDataPath(sb.ToString());
+                NOUB4dgb0aD36OBypF.SettingsStore.SaveSettings();
                 return true;
             }
             catch (Exception ex)
@@ -91,16 +91,16 @@ namespace WorkstationManagement
         {
             try
             {
-                NOUB4dgb0aD36OBypF.NRioOSaki0f0TaoTjR.LoadSettings();
+                NOUB4dgb0aD36OBypF.SettingsStore.LoadSettings();
                 // An empty stored value means nothing was saved, so the list is cleared rather
                 // than deserialized.
-                if (string.IsNullOrEmpty(NOUB4dgb0aD36OBypF.NRioOSaki0f0TaoTjR.GetDataPath()))
+                if (string.IsNullOrEmpty(NOUB4dgb0aD36OBypF.SettingsStore.GetDataPath()))
                 {
                     workstationList.Clear();
                 }
                 else
                 {
-                    TextReader reader = new StringReader(NOUB4dgb0aD36OBypF.NRioOSaki0f0TaoTjR.GetDataPath());
+                    TextReader reader = new StringReader(NOUB4dgb0aD36OBypF.SettingsStore.GetDataPath());
                     XmlSerializer x = new XmlSerializer(typeof(List<WorkstationNode>));
                     foreach (WorkstationNode item in (List<WorkstationNode>)x.Deserialize(reader))
                     {
@@ -185,7 +185,7 @@ namespace WorkstationManagement
                 return c;
             }
             MessageBox.Show("Workstation IP already exist.");
-            return CommandResult.FAILED;
+            return CommandResult.Failed;
         }
 
         void Workstation_WorkstationStatusChanged(Workstation ws, WorkstationStatus status)

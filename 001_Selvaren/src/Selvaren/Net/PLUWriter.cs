@@ -81,15 +81,15 @@ namespace Selvaren.Net
                         // records, which fills the last group of five.
                         if (count < lst.Count)
                         {
-                            temp = PacketCodec.ToArray(lst[count]);
+                            temp = PacketCodec.PluToBytes(lst[count]);
                         }
                         else if (count > 34)
                         {
-                            temp = PacketCodec.ToArray(netPLU.EmptyPLU());
+                            temp = PacketCodec.PluToBytes(netPLU.EmptyPLU());
                         }
                         else
                         {
-                            temp = PacketCodec.ToArray(netPLU.BlankPLU(count + 1));
+                            temp = PacketCodec.PluToBytes(netPLU.BlankPLU(count + 1));
                         }
 
                         count++;

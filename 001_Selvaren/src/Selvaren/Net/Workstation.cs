@@ -843,7 +843,7 @@ namespace Selvaren.Net
                             }
 
                         }
-                    } while (timer.GetElapsed() <= 20);
+                    } while (timer.GetElapsedSeconds() <= 20);
 
                     session.SetResult(CommandResult.Timeout);
                     return CommandResult.Timeout;

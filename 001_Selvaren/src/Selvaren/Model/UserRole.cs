@@ -1,0 +1,8 @@
+namespace Selvaren.Model.ConstDefines
+{
+    public enum UserRole
+    {
+        NormalUser,
+        AdminUser
+    }
+}
