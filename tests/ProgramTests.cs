@@ -90,16 +90,27 @@ public class ProgramTests
     public void SavedDirectConnectionSettingsSurviveALoad()
     {
         SettingsStore.LoadSettings();
-        SettingsStore.DirectConnectionString = "Server=db;Database=sales";
-        SettingsStore.IsDirectConnectionString = true;
-        Assert.True(SettingsStore.SaveSettings());
-        SettingsStore.DirectConnectionString = "";
-        SettingsStore.IsDirectConnectionString = false;
+        string foundString = SettingsStore.DirectConnectionString;
+        bool foundFlag = SettingsStore.IsDirectConnectionString;
+        try
+        {
+            SettingsStore.DirectConnectionString = "Server=db;Database=sales";
+            SettingsStore.IsDirectConnectionString = true;
+            Assert.True(SettingsStore.SaveSettings());
+            SettingsStore.DirectConnectionString = "";
+            SettingsStore.IsDirectConnectionString = false;
 
-        Assert.True(SettingsStore.LoadSettings());
+            Assert.True(SettingsStore.LoadSettings());
 
-        Assert.True(SettingsStore.IsDirectConnectionString);
-        Assert.Equal("Server=db;Database=sales", SettingsStore.DirectConnectionString);
+            Assert.True(SettingsStore.IsDirectConnectionString);
+            Assert.Equal("Server=db;Database=sales", SettingsStore.DirectConnectionString);
+        }
+        finally
+        {
+            SettingsStore.DirectConnectionString = foundString;
+            SettingsStore.IsDirectConnectionString = foundFlag;
+            SettingsStore.SaveSettings();
+        }
     }
 
     static Cell SharedCell(string reference, int index)

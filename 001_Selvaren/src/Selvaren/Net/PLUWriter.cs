@@ -49,12 +49,12 @@ namespace Selvaren.Net
 
                 // The list must be sorted by memory in ascending order, because each gap is filled
                 // from the previous memory value. For example, memories 1 and 4 produce PLU, blank
-                // 1, blank 2, PLU.
+                // 2, blank 3, PLU.
                 foreach (netPLU p in pluList)
                 {
                     for (int i = pCount; i < p.memory - 1; i++)
                     {
-                        lst.Add(netPLU.BlankPLU(i));
+                        lst.Add(netPLU.BlankPLU(i + 1));
                     }
                     // Each supplied record is marked 'N' before it is written, which changes the
                     // caller's objects.
@@ -65,7 +65,7 @@ namespace Selvaren.Net
                 // Pads the list with blank records up to slot 35, so it holds at least 35 entries.
                 for (int i = pCount; i < 35; i++)
                 {
-                    lst.Add(netPLU.BlankPLU(i));
+                    lst.Add(netPLU.BlankPLU(i + 1));
                 }
                 #endregion
 
