@@ -1,12 +1,17 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Protocol;
 using Selvaren.Model;
 using Selvaren.Model.ConstDefines;
 using Selvaren.Net;
+using Timing;
 using Validation;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class LibraryTests
 {
@@ -77,6 +82,60 @@ public class LibraryTests
         Workstation ws = new Workstation();
         Assert.Equal(CommandResult.InvalidIPFormat, ws.Start("10.0.0", 5000));
         Assert.Equal(WorkstationStatus.Error, ws.WorkstationStatus);
+    }
+
+    [Fact]
+    public void CommandsToATerminalThatCannotBeReachedDoNotReportSuccess()
+    {
+        Workstation ws = new Workstation();
+        Assert.Equal(CommandResult.OK, ws.Start("127.0.0.1", 1));
+        try
+        {
+            Assert.NotEqual(CommandResult.OK, ws.SendUserList(new[] { User("12345") }));
+            Assert.NotEqual(CommandResult.OK, ws.SendMemoryMap(ws.GetEmptyMemoryMap()));
+            Assert.NotEqual(CommandResult.OK, ws.SendEnableMemoryMap());
+        }
+        finally
+        {
+            ws.Dispose();
+        }
+    }
+
+    [Fact]
+    public void ResponseTimerThatWasNeverRestartedCountsAsTimedOut()
+    {
+        Assert.True(new ElapsedTimer().GetElapsedSeconds() > 20);
+    }
+
+    [Fact]
+    public void NetworkSettingReadFromTheDeviceLosesItsPaddingAndKeepsFarsiText()
+    {
+        MemoryStream stream = new MemoryStream();
+        foreach (byte[] field in new[] { PacketCodec.EncodeFixedString("192.168.1.10", 16), PacketCodec.EncodeLittleEndianInt(80, 4), PacketCodec.EncodeFixedString("کافه", 20), PacketCodec.EncodeFixedString("WPA2", 16), PacketCodec.EncodeFixedString("AES", 16), PacketCodec.EncodeFixedString("key", 20), PacketCodec.EncodeFixedString("192.168.1.5", 16), PacketCodec.EncodeFixedString("255.255.255.0", 16), PacketCodec.EncodeFixedString("192.168.1.1", 16) })
+        {
+            stream.Write(field, 0, field.Length);
+        }
+        stream.Position = 0;
+
+        netNetworkSetting setting = PacketCodec.ReadNetworkSetting(new BinaryReader(stream));
+
+        Assert.Equal("کافه", setting._ssid);
+        Assert.Equal("192.168.1.5", setting._local_ip);
+        Assert.Equal(80, setting._port);
+    }
+
+    [Fact]
+    public void NetworkManagerDisposedRightAfterItStartsStops()
+    {
+        for (int i = 0; i < 20; i++)
+        {
+            bool stopped = Task.Run(() => { NetworkManager.StartNetworkManager(); NetworkManager.DisposeAll(); }).Wait(5000);
+            if (!stopped)
+            {
+                NetworkManager.DisposeAll();
+            }
+            Assert.True(stopped);
+        }
     }
 
     static netPLU Plu(int memory, string name, string barcode)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using DocumentFormat.OpenXml;
@@ -10,7 +11,9 @@ using ExcelImport;
 using NOUB4dgb0aD36OBypF;
 using ProductFileImport;
 using Selvaren.Model;
+using Selvaren.Net;
 using WorkstationFileSync;
+using WorkstationManagement;
 using Xunit;
 
 public class ProgramTests
@@ -46,11 +49,11 @@ public class ProgramTests
             WorkbookPart workbook = document.AddWorkbookPart();
             workbook.Workbook = new Workbook();
             SharedStringTablePart strings = workbook.AddNewPart<SharedStringTablePart>();
-            strings.SharedStringTable = new SharedStringTable(new SharedStringItem(new Text("ARTICLNUM")), new SharedStringItem(new Text("PLU1")), new SharedStringItem(new Text("Apple")));
+            strings.SharedStringTable = new SharedStringTable(new SharedStringItem(new Text("ARTICLNUM")), new SharedStringItem(new Text("PLU1")));
             WorksheetPart sheet = workbook.AddNewPart<WorksheetPart>();
             sheet.Worksheet = new Worksheet(new SheetData(
-                new Row(SharedCell("A1", 0), SharedCell("B1", 1)),
-                new Row(SharedCell("A2", 2), new Cell { CellReference = "B2", CellValue = new CellValue("1500") })));
+                new Row(SharedCell("A1", 0), SharedCell("B1", 1), new Cell { CellReference = "C1" }),
+                new Row(new Cell { CellReference = "A2", DataType = CellValues.InlineString, InlineString = new InlineString(new Text("Apple")) }, new Cell { CellReference = "B2", CellValue = new CellValue("1500") }, new Cell { CellReference = "AA2", CellValue = new CellValue("9") })));
             workbook.Workbook.AppendChild(new Sheets(new Sheet { Id = workbook.GetIdOfPart(sheet), SheetId = 1, Name = "Sheet1" }));
         }
 
@@ -83,6 +86,42 @@ public class ProgramTests
                 Assert.Equal(new[] { "دستگاه با ایپی 10.20.30.40 یافت نشد" }, messages);
             }
             Assert.False(File.Exists(file));
+        }
+    }
+
+    [Fact]
+    public void PluFileSendThatThrowsResumesInvoiceReadingAndGoesOnToTheNextAddress()
+    {
+        Workstation ws;
+        Assert.Equal(CommandResult.OK, NetworkManager.AddWorkstation("127.0.0.1", 0, out ws));
+        WorkstationManager.WorkstationList.Add(ws);
+        List<string> messages = new List<string>();
+        try
+        {
+            ws.StartReadingInvoice();
+            using (InvoiceFileWatcher watcher = new InvoiceFileWatcher())
+            {
+                watcher.AddMessageHandler(m => { lock (messages) messages.Add(m); });
+                watcher.Start();
+                string file = Path.Combine(Constants.DIR_SEND, "t" + Path.GetRandomFileName().Replace(".", "") + Constants.FILE_PLU_ALL);
+                File.WriteAllText(file, "*IP*\n" + ws.IPAddress + "\n10.20.30.41\n*USER*\n1,101,Apple,111,5000,4000,9,10,2,YES,W\n*END*\n", Encoding.GetEncoding(1256));
+
+                for (int i = 0; i < 100 && messages.Count < 2; i++)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+
+            lock (messages)
+            {
+                Assert.Equal("دستگاه با ایپی 10.20.30.41 یافت نشد", messages.Last());
+            }
+            Assert.Equal(WorkstationStatus.ReadingInvoices, ws.WorkstationStatus);
+        }
+        finally
+        {
+            WorkstationManager.WorkstationList.Remove(ws);
+            NetworkManager.RemoveWorkstation(ws);
         }
     }
 

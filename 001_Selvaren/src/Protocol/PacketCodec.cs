@@ -39,10 +39,17 @@ namespace Protocol
             // Data is copied to unmanaged memory because PtrToStructure reads from a pointer. data
             // must hold at least size bytes or Marshal.Copy throws.
             IntPtr ptr = Marshal.AllocHGlobal(size);
-            Marshal.Copy(data, 0, ptr, size);
-            object obj = Marshal.PtrToStructure(ptr, type);
-            // Not reached if PtrToStructure throws, so the block is only freed on success.
-            Marshal.FreeHGlobal(ptr);
+            object obj;
+            try
+            {
+                Marshal.Copy(data, 0, ptr, size);
+                obj = Marshal.PtrToStructure(ptr, type);
+            }
+            finally
+            {
+                // Freed whether or not the copy and the marshalling succeed.
+                Marshal.FreeHGlobal(ptr);
+            }
             return obj;
         }
 
@@ -51,11 +58,17 @@ namespace Protocol
         {
             byte[] buffer = new byte[size];
             IntPtr ptr = Marshal.AllocHGlobal(size);
-            // fDeleteOld is true on memory that AllocHGlobal left uninitialised, so the struct's
-            // old fields are released from whatever that memory holds.
-            Marshal.StructureToPtr(structure, ptr, true);
-            Marshal.Copy(ptr, buffer, 0, size);
-            Marshal.FreeHGlobal(ptr);
+            try
+            {
+                // fDeleteOld is false: the block is fresh from AllocHGlobal and holds no old
+                // fields to release.
+                Marshal.StructureToPtr(structure, ptr, false);
+                Marshal.Copy(ptr, buffer, 0, size);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptr);
+            }
             return buffer;
         }
 
@@ -111,28 +124,28 @@ namespace Protocol
         internal static Selvaren.Model.netNetworkSetting ReadNetworkSetting(BinaryReader reader)
         {
             Selvaren.Model.netNetworkSetting setting = new Selvaren.Model.netNetworkSetting();
-            // Mirrors NetworkSettingToBytes field for field. The strings keep their zero padding
-            // because nothing trims them.
+            // Mirrors NetworkSettingToBytes field for field: code page 1256, with the zero padding
+            // trimmed off.
             byte[] bytes = reader.ReadBytes(0x10);
-            setting._server_ip = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._server_ip = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             bytes = reader.ReadBytes(4);
             // Only the low three of the four port bytes are used. Bytes 0x50,0x00,0x00,0x00 give
             // 80.
             setting._port = (bytes[0] + (bytes[1] * 0x100)) + (bytes[2] * 0x10000);
             bytes = reader.ReadBytes(20);
-            setting._ssid = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._ssid = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             bytes = reader.ReadBytes(0x10);
-            setting._security_mode = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._security_mode = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             bytes = reader.ReadBytes(0x10);
-            setting._encrypt_type = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._encrypt_type = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             bytes = reader.ReadBytes(20);
-            setting._wskey = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._wskey = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             bytes = reader.ReadBytes(0x10);
-            setting._local_ip = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._local_ip = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             bytes = reader.ReadBytes(0x10);
-            setting._network_ip_mask = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._network_ip_mask = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             bytes = reader.ReadBytes(0x10);
-            setting._defult_getway = Encoding.ASCII.GetString(bytes, 0, bytes.Length);
+            setting._defult_getway = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
             return setting;
         }
 

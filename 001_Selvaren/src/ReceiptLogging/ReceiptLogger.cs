@@ -92,25 +92,29 @@ namespace ReceiptLogging{
 
 		/// <summary>
 		/// Closes every shared writer, not just this instance's; any other instance's next flush
-		/// reopens the file in append mode.
+		/// reopens the file in append mode. Takes the same lock as the flushes, so none is cut off
+		/// halfway.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void CloseWriters()
 		{
-			if (ReceiptLogger.detailWriter != null)
+			lock (ReceiptLogger.syncRoot)
 			{
-				ReceiptLogger.detailWriter.Close();
-				ReceiptLogger.detailWriter = null;
-			}
-			if (ReceiptLogger.headerWriter != null)
-			{
-				ReceiptLogger.headerWriter.Close();
-				ReceiptLogger.headerWriter = null;
-			}
-			if (ReceiptLogger.messageWriter != null)
-			{
-				ReceiptLogger.messageWriter.Close();
-				ReceiptLogger.messageWriter = null;
+				if (ReceiptLogger.detailWriter != null)
+				{
+					ReceiptLogger.detailWriter.Close();
+					ReceiptLogger.detailWriter = null;
+				}
+				if (ReceiptLogger.headerWriter != null)
+				{
+					ReceiptLogger.headerWriter.Close();
+					ReceiptLogger.headerWriter = null;
+				}
+				if (ReceiptLogger.messageWriter != null)
+				{
+					ReceiptLogger.messageWriter.Close();
+					ReceiptLogger.messageWriter = null;
+				}
 			}
 		}
 

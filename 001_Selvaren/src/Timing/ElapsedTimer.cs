@@ -13,7 +13,7 @@ namespace Timing
         DateTime updateTime;
         internal int GetElapsedSeconds()
         {
-            return (int)DateTime.Now.Subtract(updateTime).TotalSeconds;
+            return (int)Math.Min(DateTime.Now.Subtract(updateTime).TotalSeconds, int.MaxValue);
         }
         internal void Restart()
         {

@@ -136,11 +136,12 @@ namespace BrivoRia
                 this.Hide();
                 return;
             }
-            // Workstations are shut down before the watcher is stopped and disposed. The form's
-            // own close runs last.
+            // Workstations are shut down before the watcher is stopped and disposed, then the
+            // tray icon is removed. The form's own close runs last.
             manager.ShutdownWorkstations();
             watcher.Stop();
             watcher.Dispose();
+            NotifyIcon1.Dispose();
             base.OnFormClosing(e);
         }
 
@@ -176,14 +177,13 @@ namespace BrivoRia
                 NotifyIcon1.Text = this.Text + " - نسخه " + Application.ProductVersion;
                 NotifyIcon1.Visible = true;
                 this.SettingCommand();
-                // Drive detection runs off the UI thread, but DetectUSBDrive sets a status strip
-                // item directly from that thread. The checkbox and button updates are marshalled
-                // back through Invoke.
+                // The task hands drive detection and the checkbox and button updates back to the
+                // UI thread through Invoke, since DetectUSBDrive sets a status strip item.
                 Task.Factory.StartNew(() =>
                 {
-                    DetectUSBDrive();
                     this.Invoke(new Action(() =>
                     {
+                        DetectUSBDrive();
                         // With any terminal loaded, "all" mode is turned on at startup. Through
                         // chkAll_CheckedChanged this also turns on invoice reading in the manager.
                         if (lvwComputers.Items.Count > 0)
@@ -367,7 +367,7 @@ namespace BrivoRia
         /// <param name="e"></param>
         private void btnTime_Click(object sender, EventArgs e)
         {
-            ((Button)sender).Enabled = true;
+            ((Button)sender).Enabled = false;
             Task.Factory.StartNew(() =>
             {
                 IList<Workstation> list = manager.GetCheckedWorkstations();
@@ -583,7 +583,7 @@ namespace BrivoRia
                             CommandResult s =  item.SendPLUAll(m_Change_List,out kala);
                             if (s == CommandResult.OK)
                             {
-                                    this.AddLogWindows(item, string.Format("کالا با موفقیت ارسال شد", kala));
+                                    this.AddLogWindows(item, string.Format("{0} کالا با موفقیت ارسال شد", kala));
                             }
                             else
                             {

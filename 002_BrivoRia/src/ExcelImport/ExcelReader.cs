@@ -18,16 +18,23 @@ namespace ExcelImport
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static int GetColumnIndex(Cell e)
         {
-            // Uses only the first letter of the reference, so "A1" gives 0 and "C7" gives 2;
-            // columns beyond Z share indexes with A to Z.
-            return e.CellReference.Value[0] - 65;
+            // Reads every letter of the reference, so "A1" gives 0, "C7" gives 2 and "AA3" gives
+            // 26.
+            int index = 0;
+            for (int i = 0; i < e.CellReference.Value.Length && char.IsLetter(e.CellReference.Value[i]); i++)
+            {
+                index = index * 26 + e.CellReference.Value[i] - 64;
+            }
+            return index - 1;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetCellValue(SpreadsheetDocument e, Cell m)
         {
             SharedStringTablePart sharedStringTablePart = e.WorkbookPart.SharedStringTablePart;
-            string text = m.CellValue.InnerXml;
+            // A cell with only formatting has no value and reads as empty; an inline string holds
+            // its text in the cell itself.
+            string text = m.CellValue == null ? (m.InlineString == null ? "" : m.InlineString.InnerText) : m.CellValue.InnerXml;
             // Shared-string cells hold an index into the workbook's string table instead of the
             // text itself.
             if (m.DataType != null && m.DataType.Value == CellValues.SharedString)
@@ -55,7 +62,7 @@ namespace ExcelImport
                 foreach (OpenXmlElement openXmlElement in enumerable.ElementAt(0))
                 {
                     Cell cell = (Cell)openXmlElement;
-                    if (cell.CellValue.Text == "")
+                    if (ExcelReader.GetCellValue(spreadsheetDocument, cell) == "")
                     {
                         break;
                     }

@@ -124,8 +124,7 @@ namespace WorkstationFileSync
             }
             catch (Exception ex)
             {
-                if (MessageReceived != null)
-                    MessageReceived(ex.Message);
+                RaiseMessage(ex.Message);
             }
         }
 
@@ -152,8 +151,7 @@ namespace WorkstationFileSync
             }
             catch (Exception ex)
             {
-                if (MessageReceived != null)
-                    MessageReceived(ex.Message);
+                RaiseMessage(ex.Message);
             }
         }
 
@@ -176,15 +174,14 @@ namespace WorkstationFileSync
             }
             catch (Exception ex)
             {
-                if (MessageReceived != null)
-                    MessageReceived(ex.Message);
+                RaiseMessage(ex.Message);
             }
         }
 
         /// <summary>
         /// For each address, pauses invoice reading on an online workstation, sends the whole list,
-        /// then resumes reading. An exception ends the loop for all remaining addresses, and a
-        /// device paused before the throw is not resumed.
+        /// then resumes reading. A send that throws is reported, the device is resumed all the
+        /// same, and the remaining addresses are still sent.
         /// </summary>
         private void SendPluAll(string[] ips, netPLU[] lst)
         {
@@ -209,20 +206,29 @@ namespace WorkstationFileSync
                         isMustStart = true;
                         work.StopReadingInvoice();
                     }
-                    CommandResult cmdRes = work.SendPLUAll(lst.ToList<netPLU>(), out memory);
-                    if (cmdRes != CommandResult.OK)
+                    try
                     {
-                        if (cmdRes == CommandResult.ExceptionError)
-                            RaiseMessage(work.LastError);
+                        CommandResult cmdRes = work.SendPLUAll(lst.ToList<netPLU>(), out memory);
+                        if (cmdRes != CommandResult.OK)
+                        {
+                            if (cmdRes == CommandResult.ExceptionError)
+                                RaiseMessage(work.LastError);
+                            else
+                                RaiseMessage(cmdRes.ToString());
+                        }
                         else
-                            RaiseMessage(cmdRes.ToString());
+                            RaiseMessage(string.Format("ارسال کالاها به آدرس {0} نتیجه {1}", ip, cmdRes.ToString()));
                     }
-                    else
-                        RaiseMessage(string.Format("ارسال کالاها به آدرس {0} نتیجه {1}", ip, cmdRes.ToString()));
-
-                    if (isMustStart)
+                    catch (Exception ex)
                     {
-                        work.StartReadingInvoice();
+                        RaiseMessage(ex.Message);
+                    }
+                    finally
+                    {
+                        if (isMustStart)
+                        {
+                            work.StartReadingInvoice();
+                        }
                     }
                 }
             }
@@ -254,22 +260,32 @@ namespace WorkstationFileSync
                         isMustStart = true;
                         work.StopReadingInvoice();
                     }
-                    foreach (netPLU p in lst)
+                    try
                     {
-                        CommandResult cmdRes = work.SendPLUSingle(p);
-                        if (cmdRes != CommandResult.OK)
+                        foreach (netPLU p in lst)
                         {
-                            if (cmdRes == CommandResult.ExceptionError)
-                                RaiseMessage(work.LastError);
+                            CommandResult cmdRes = work.SendPLUSingle(p);
+                            if (cmdRes != CommandResult.OK)
+                            {
+                                if (cmdRes == CommandResult.ExceptionError)
+                                    RaiseMessage(work.LastError);
+                                else
+                                    RaiseMessage(cmdRes.ToString());
+                            }
                             else
-                                RaiseMessage(cmdRes.ToString());
+                                RaiseMessage(string.Format("کالا {0} به آدرس {1} نتیجه ارسال {2}", p.memory, ip, cmdRes.ToString()));
                         }
-                        else
-                            RaiseMessage(string.Format("کالا {0} به آدرس {1} نتیجه ارسال {2}", p.memory, ip, cmdRes.ToString()));
                     }
-                    if (isMustStart)
+                    catch (Exception ex)
                     {
-                        work.StartReadingInvoice();
+                        RaiseMessage(ex.Message);
+                    }
+                    finally
+                    {
+                        if (isMustStart)
+                        {
+                            work.StartReadingInvoice();
+                        }
                     }
                 }
             }
@@ -299,11 +315,21 @@ namespace WorkstationFileSync
                         isMustStart = true;
                         work.StopReadingInvoice();
                     }
-                    CommandResult cmdRes = work.SendUserList(users.ToList<netUser>());
-                    RaiseMessage(string.Format("آدرس {0} نتیجه ارسال {1}", ip, cmdRes.ToString()));
-                    if (isMustStart)
+                    try
                     {
-                        work.StartReadingInvoice();
+                        CommandResult cmdRes = work.SendUserList(users.ToList<netUser>());
+                        RaiseMessage(string.Format("آدرس {0} نتیجه ارسال {1}", ip, cmdRes.ToString()));
+                    }
+                    catch (Exception ex)
+                    {
+                        RaiseMessage(ex.Message);
+                    }
+                    finally
+                    {
+                        if (isMustStart)
+                        {
+                            work.StartReadingInvoice();
+                        }
                     }
                 }
             }
@@ -315,8 +341,11 @@ namespace WorkstationFileSync
 
         private void RaiseMessage(string msg)
         {
-            if (MessageReceived != null)
-                MessageReceived(msg);
+            // Read once, so a handler removed on another thread between the check and the call
+            // cannot leave it null.
+            LogMessageHandler handler = MessageReceived;
+            if (handler != null)
+                handler(msg);
         }
 
         /// <summary>
@@ -341,10 +370,10 @@ namespace WorkstationFileSync
                 {
                     break;
                 }
-                if (canAdd)
+                // Each line inside the section must be a full record; blank lines, such as the one
+                // after a last newline with no *END*, are skipped.
+                if (canAdd && lines[i].Trim() != "")
                 {
-                    // Each line inside the section must be a full record; a blank line there
-                    // throws while parsing and aborts the whole file.
                     lst.Add (ParseToUser(lines [i].Trim()));
                 }
             }
@@ -370,7 +399,7 @@ namespace WorkstationFileSync
                 {
                     break;
                 }
-                if (canAdd)
+                if (canAdd && lines[i].Trim() != "")
                 {
                     lst.Add(ParseToPLU(lines[i].Trim()));
                 }

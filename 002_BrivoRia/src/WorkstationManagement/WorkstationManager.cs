@@ -149,14 +149,16 @@ namespace WorkstationManagement
                 Task.Factory.StartNew(() =>
                     {
                         bool res;
+                        string error;
                         lock (DataAccess.DataAccessLocker)
                         {
                             res = DataAccess.InsertInvoice(ws.IPAddress, header, receiptDetail);
+                            error = DataAccess.LastError;
                         }
                         // A false result from the insert is reported with the data layer's last
-                        // error message, on the background thread.
+                        // error message, read under the lock, on the background thread.
                         if (!res)
-                            OnErrorOccurred(DataAccess.LastError);
+                            OnErrorOccurred(error);
                     });
             }
             catch (Exception ex)

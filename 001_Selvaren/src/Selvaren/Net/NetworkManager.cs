@@ -100,6 +100,8 @@ namespace Selvaren.Net
             // tAll.
             if (tAll == null)
             {
+                // Set before the thread starts, so a DisposeAll that comes first is not undone.
+                isRunning = true;
                 tAll = new Thread(new ThreadStart(ManageAllWorkstations));
                 // A foreground thread keeps the process alive until DisposeAll stops the loop.
                 tAll.IsBackground = false;
@@ -129,7 +131,6 @@ namespace Selvaren.Net
                         }
                     }
                 }
-                invoiceProcessed = false;
                 // The poll loop picks up the new mode only on its next pass after this assignment.
                 startInvoiceRec = start;
             }
@@ -137,12 +138,15 @@ namespace Selvaren.Net
             {
                 MessageBox.Show(e.Message);
             }
+            finally
+            {
+                // Cleared even when a workstation throws, so the poll loop does not stay paused.
+                invoiceProcessed = false;
+            }
         }
 
         private static void ManageAllWorkstations()
         {
-            isRunning = true;
-
             while (isRunning)
             {
                 if (!invoiceProcessed)

@@ -29,13 +29,7 @@ namespace Selvaren.Net
                 {
                     return CommandResult.CanceledByUser;
                 }
-                FileStream f = new FileStream(sf.FileName, FileMode.Create);
-                BinaryWriter br = new BinaryWriter(f);
-                List<byte> list = new List<byte>();
-
-                List<netPLU> lst = new List<netPLU>();
-                // The file is created before this check, so a null or empty list leaves behind an
-                // empty file with its stream still open.
+                // Checked before the file is created, so a null or empty list leaves no file behind.
                 if (pluList == null)
                 {
                     return CommandResult.NullObject;
@@ -44,6 +38,11 @@ namespace Selvaren.Net
                 {
                     return CommandResult.PLUListEmpty;
                 }
+                FileStream f = new FileStream(sf.FileName, FileMode.Create);
+                BinaryWriter br = new BinaryWriter(f);
+                List<byte> list = new List<byte>();
+
+                List<netPLU> lst = new List<netPLU>();
 
                 #region List Conversion
 

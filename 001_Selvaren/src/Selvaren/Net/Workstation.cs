@@ -71,7 +71,7 @@ namespace Selvaren.Net
         private netReceiptHeader lastReceiptHeader;
         private List<netReceiptDetail> lastReceiptDetails;
         private List<netPLU> receivedPluList;
-        private static byte? cipherKey;
+        private byte? cipherKey;
         private bool isEncryptionEnabled;
 
         /// <summary>
@@ -172,6 +172,7 @@ namespace Selvaren.Net
                 }
             }
             Properties.Settings.Default.LastInvoiceNoList.Add(IPAddress + Strings.Get(3462) + value.ToString());
+            Properties.Settings.Default.Save();
         }
 
         /// <summary>
@@ -545,6 +546,7 @@ namespace Selvaren.Net
 
         private void StartWorker()
         {
+            isWorkerRunning = true;
             workerThread = new Thread(WorkerLoop);
             workerThread.IsBackground = true;
             workerThread.Start(workerSignal);
@@ -575,7 +577,6 @@ namespace Selvaren.Net
 
         private void WorkerLoop(Object state)
         {
-            isWorkerRunning = true;
             while (isWorkerRunning)
             {
                 CheckAvailability();
@@ -650,6 +651,11 @@ namespace Selvaren.Net
             }
             catch (System.Exception)
             {
+                WorkstationStatus = Selvaren.Net.WorkstationStatus.Unavailable;
+            }
+            finally
+            {
+                ping.Dispose();
             }
         }
 
@@ -951,39 +957,44 @@ namespace Selvaren.Net
         {
             response = string.Empty;
             session.ResetSession();
-            session.GetBuffer().Add((Byte)'@');
-            session.GetBuffer().Add((Byte)'#');
-            session.GetBuffer().Add((Byte)'@');
-            session.GetBuffer().Add(command);
-            session.GetBuffer().AddRange(Encoding.GetEncoding(1256).GetBytes(text));
+            // Each command builds its own packet, so a command on another thread cannot reset
+            // or fill it while it is sent.
+            InvoiceSession commandSession = new InvoiceSession();
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add((Byte)'#');
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add(command);
+            commandSession.GetBuffer().AddRange(Encoding.GetEncoding(1256).GetBytes(text));
             session.SetState(ChannelState.Send);
 
-            return SendPacket(session, true, out response);
+            return SendPacket(commandSession, true, out response);
         }
 
         private CommandResult SendCommand(byte command, out String response)
         {
             response = string.Empty;
             session.ResetSession();
-            session.GetBuffer().Add((Byte)'@');
-            session.GetBuffer().Add((Byte)'#');
-            session.GetBuffer().Add((Byte)'@');
-            session.GetBuffer().Add(command);
+            InvoiceSession commandSession = new InvoiceSession();
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add((Byte)'#');
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add(command);
             session.SetState(ChannelState.Send);
-            return SendPacket(session, true, out response);
+            return SendPacket(commandSession, true, out response);
         }
 
         private CommandResult SendDataCommand(byte command, byte[] data, out String response)
         {
             response = string.Empty;
             session.ResetSession();
-            session.GetBuffer().Add((Byte)'@');
-            session.GetBuffer().Add((Byte)'#');
-            session.GetBuffer().Add((Byte)'@');
-            session.GetBuffer().Add(command);
-            session.GetBuffer().AddRange(data);
+            InvoiceSession commandSession = new InvoiceSession();
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add((Byte)'#');
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add(command);
+            commandSession.GetBuffer().AddRange(data);
             session.SetState(ChannelState.Send);
-            return SendPacket(session, true, out response);
+            return SendPacket(commandSession, true, out response);
         }
 
         private CommandResult SendBlockCommand(int blockIndex, Byte command, Byte[] data, out String response)
@@ -1144,6 +1155,7 @@ namespace Selvaren.Net
                     client.Client.Shutdown(SocketShutdown.Both);
                     client.Client.Disconnect(true);
                 }
+                client.Close();
                 client = null;
             }
         }
@@ -1346,11 +1358,9 @@ namespace Selvaren.Net
             }
 
             string response;
-            SendTextCommand(110, Convert.ToInt32(enable) == 1
+            return SendTextCommand(110, Convert.ToInt32(enable) == 1
                          ? Strings.Get(4090)
                          : Strings.Get(4084), out response);
-
-            return CommandResult.OK;
         }
 
         public CommandResult SendMemoryMap(List<int> listOfMemories)
@@ -1376,9 +1386,7 @@ namespace Selvaren.Net
             }
 
             string response;
-            SendTextCommand(109, string.Join(Strings.Get(4096), listOfMemories), out response);
-
-            return CommandResult.OK;
+            return SendTextCommand(109, string.Join(Strings.Get(4096), listOfMemories), out response);
         }
 
         /// <summary>
@@ -1684,9 +1692,9 @@ namespace Selvaren.Net
             byte[] data =
                 Encoding.GetEncoding(1256).GetBytes(builder.ToString());
             String response;
-            SendDataCommand(105, data, out response);
+            result = SendDataCommand(105, data, out response);
 
-            return CommandResult.OK;
+            return result;
         }
 
 
@@ -1866,6 +1874,11 @@ namespace Selvaren.Net
 
             String response;
             CommandResult result = SendCommand(67, out response);
+
+            if (result != CommandResult.OK)
+            {
+                return result;
+            }
 
             if (PacketCodec.TryParseLongTriple(response, out totalPrice, out totalWeight, out totalQuantity))
                 return result;
