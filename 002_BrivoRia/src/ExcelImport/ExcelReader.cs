@@ -62,12 +62,13 @@ namespace ExcelImport
                 foreach (OpenXmlElement openXmlElement in enumerable.ElementAt(0))
                 {
                     Cell cell = (Cell)openXmlElement;
-                    if (ExcelReader.GetCellValue(spreadsheetDocument, cell) == "")
+                    string columnName = ExcelReader.GetCellValue(spreadsheetDocument, cell);
+                    if (columnName == "")
                     {
                         break;
                     }
                     num2++;
-                    dataTable.Columns.Add(ExcelReader.GetCellValue(spreadsheetDocument, cell));
+                    dataTable.Columns.Add(columnName);
                 }
                 // Count and ElementAt walk the row sequence again on every pass, so the work grows
                 // with the square of the row count.
