@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using BrivoRia.Class;
 using BrivoRia.Forms;
+using Configuration;
 using ExcelImport;
 using ProductFileImport;
 using WorkstationManagement;
@@ -444,13 +445,13 @@ namespace BrivoRia
         private void SettingCommand()
         {
 
-            NOUB4dgb0aD36OBypF.SettingsStore.LoadSettings();
-            GlobalData.DatabaseName = NOUB4dgb0aD36OBypF.SettingsStore.DatabaseName;
-            GlobalData.DataServer = NOUB4dgb0aD36OBypF.SettingsStore.DatabaseServer;
-            GlobalData.UserID = NOUB4dgb0aD36OBypF.SettingsStore.UserId;
-            GlobalData.Password = NOUB4dgb0aD36OBypF.SettingsStore.Password;
-            GlobalData.DirectConnectionString = NOUB4dgb0aD36OBypF.SettingsStore.DirectConnectionString;
-            GlobalData.IsDirectConnectionString = NOUB4dgb0aD36OBypF.SettingsStore.IsDirectConnectionString;
+            SettingsStore.LoadSettings();
+            GlobalData.DatabaseName = SettingsStore.DatabaseName;
+            GlobalData.DataServer = SettingsStore.DatabaseServer;
+            GlobalData.UserID = SettingsStore.UserId;
+            GlobalData.Password = SettingsStore.Password;
+            GlobalData.DirectConnectionString = SettingsStore.DirectConnectionString;
+            GlobalData.IsDirectConnectionString = SettingsStore.IsDirectConnectionString;
             if (!GlobalData.IsDirectConnectionString)
             {
                 GlobalData.UpdateConnectionString();

@@ -9,6 +9,7 @@ using Selvaren.Model;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using System.Threading.Tasks;
+using Configuration;
 
 namespace WorkstationManagement
 {
@@ -75,10 +76,9 @@ namespace WorkstationManagement
                 XmlSerializer x = new XmlSerializer(typeof(List<WorkstationNode>));
                 x.Serialize(writer, nodes);
                 writer.Close();
-                // The value handed to SetDataPath is the serialized XML text itself, not a file
-                // path. LoadWorkstations reads it back as XML.
-                NOUB4dgb0aD36OBypF.SettingsStore.SetDataPath(sb.ToString());
-                NOUB4dgb0aD36OBypF.SettingsStore.SaveSettings();
+                // LoadWorkstations reads the stored XML text back.
+                SettingsStore.SetWorkstationListXml(sb.ToString());
+                SettingsStore.SaveSettings();
                 return true;
             }
             catch (Exception ex)
@@ -91,16 +91,16 @@ namespace WorkstationManagement
         {
             try
             {
-                NOUB4dgb0aD36OBypF.SettingsStore.LoadSettings();
+                SettingsStore.LoadSettings();
                 // An empty stored value means nothing was saved, so the list is cleared rather
                 // than deserialized.
-                if (string.IsNullOrEmpty(NOUB4dgb0aD36OBypF.SettingsStore.GetDataPath()))
+                if (string.IsNullOrEmpty(SettingsStore.GetWorkstationListXml()))
                 {
                     workstationList.Clear();
                 }
                 else
                 {
-                    TextReader reader = new StringReader(NOUB4dgb0aD36OBypF.SettingsStore.GetDataPath());
+                    TextReader reader = new StringReader(SettingsStore.GetWorkstationListXml());
                     XmlSerializer x = new XmlSerializer(typeof(List<WorkstationNode>));
                     foreach (WorkstationNode item in (List<WorkstationNode>)x.Deserialize(reader))
                     {

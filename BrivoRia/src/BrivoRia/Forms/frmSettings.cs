@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using NOUB4dgb0aD36OBypF;
+using Configuration;
 
 namespace BrivoRia.Forms
 {

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
 
-namespace NOUB4dgb0aD36OBypF
+namespace Configuration
 {
     /// <summary>
     /// Holds the database connection settings in memory and keeps them in the current user's
@@ -18,7 +18,7 @@ namespace NOUB4dgb0aD36OBypF
 
         private static string databaseName;
 
-        private static string dataPath;
+        private static string workstationListXml;
 
         private static string userId;
 
@@ -31,12 +31,12 @@ namespace NOUB4dgb0aD36OBypF
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return NOUB4dgb0aD36OBypF.SettingsStore.password;
+                return SettingsStore.password;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                NOUB4dgb0aD36OBypF.SettingsStore.password = value;
+                SettingsStore.password = value;
             }
         }
 
@@ -45,12 +45,12 @@ namespace NOUB4dgb0aD36OBypF
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return NOUB4dgb0aD36OBypF.SettingsStore.databaseServer;
+                return SettingsStore.databaseServer;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                NOUB4dgb0aD36OBypF.SettingsStore.databaseServer = value;
+                SettingsStore.databaseServer = value;
             }
         }
 
@@ -59,12 +59,12 @@ namespace NOUB4dgb0aD36OBypF
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return NOUB4dgb0aD36OBypF.SettingsStore.databaseName;
+                return SettingsStore.databaseName;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                NOUB4dgb0aD36OBypF.SettingsStore.databaseName = value;
+                SettingsStore.databaseName = value;
             }
         }
 
@@ -73,12 +73,12 @@ namespace NOUB4dgb0aD36OBypF
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return NOUB4dgb0aD36OBypF.SettingsStore.userId;
+                return SettingsStore.userId;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                NOUB4dgb0aD36OBypF.SettingsStore.userId = value;
+                SettingsStore.userId = value;
             }
         }
 
@@ -87,12 +87,12 @@ namespace NOUB4dgb0aD36OBypF
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return NOUB4dgb0aD36OBypF.SettingsStore.isDirectConnectionString;
+                return SettingsStore.isDirectConnectionString;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                NOUB4dgb0aD36OBypF.SettingsStore.isDirectConnectionString = value;
+                SettingsStore.isDirectConnectionString = value;
             }
         }
 
@@ -101,25 +101,25 @@ namespace NOUB4dgb0aD36OBypF
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return NOUB4dgb0aD36OBypF.SettingsStore.directConnectionString;
+                return SettingsStore.directConnectionString;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                NOUB4dgb0aD36OBypF.SettingsStore.directConnectionString = value;
+                SettingsStore.directConnectionString = value;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static RegistryKey GetRegistryKey()
         {
-            return NOUB4dgb0aD36OBypF.SettingsStore.registryKey;
+            return SettingsStore.registryKey;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void SetRegistryKey(RegistryKey e)
+        private static void SetRegistryKey(RegistryKey value)
         {
-            NOUB4dgb0aD36OBypF.SettingsStore.registryKey = e;
+            SettingsStore.registryKey = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -127,7 +127,7 @@ namespace NOUB4dgb0aD36OBypF
         {
             // CreateSubKey opens the key if it exists or creates it, so the first load finds it
             // empty and falls back to the default values.
-            NOUB4dgb0aD36OBypF.SettingsStore.SetRegistryKey(Registry.CurrentUser.CreateSubKey("Software\\Vista\\Client Manager"));
+            SettingsStore.SetRegistryKey(Registry.CurrentUser.CreateSubKey("Software\\Vista\\Client Manager"));
         }
 
         /// <summary>
@@ -142,9 +142,9 @@ namespace NOUB4dgb0aD36OBypF
                 Password = GetRegistryKey().GetValue("Password", "").ToString();
                 DatabaseServer = GetRegistryKey().GetValue("DatabaseServer", "Alex-HP\\SQLEXPRESS").ToString();
                 DatabaseName = GetRegistryKey().GetValue("DatabaseName", "DLVista").ToString();
-                // The value stored as "UserName" is loaded into the data path, and SaveSettings
+                // The value stored as "UserName" holds the saved workstation list, and SaveSettings
                 // writes it back under the same name.
-                SetDataPath(GetRegistryKey().GetValue("UserName", "").ToString());
+                SetWorkstationListXml(GetRegistryKey().GetValue("UserName", "").ToString());
                 UserId = GetRegistryKey().GetValue("UserID", "").ToString();
                 // SaveSettings stores the bool as the text True or False, so it is converted back;
                 // any other stored text throws and the method returns false.
@@ -170,7 +170,7 @@ namespace NOUB4dgb0aD36OBypF
                 GetRegistryKey().SetValue("Password", Password);
                 GetRegistryKey().SetValue("DatabaseServer", DatabaseServer);
                 GetRegistryKey().SetValue("DatabaseName", DatabaseName);
-                GetRegistryKey().SetValue("UserName", GetDataPath());
+                GetRegistryKey().SetValue("UserName", GetWorkstationListXml());
                 GetRegistryKey().SetValue("UserID", UserId);
                 // SetValue stores a bool as its text "True" or "False".
                 GetRegistryKey().SetValue("IsDirectConnectionString", IsDirectConnectionString);
@@ -184,15 +184,15 @@ namespace NOUB4dgb0aD36OBypF
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string GetDataPath()
+        public static string GetWorkstationListXml()
         {
-            return NOUB4dgb0aD36OBypF.SettingsStore.dataPath;
+            return SettingsStore.workstationListXml;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SetDataPath(string e)
+        public static void SetWorkstationListXml(string value)
         {
-            NOUB4dgb0aD36OBypF.SettingsStore.dataPath = e;
+            SettingsStore.workstationListXml = value;
         }
     }
 }
