@@ -9,10 +9,5 @@ namespace Localization
         {
             return "#" + id;
         }
-
-        internal static string OhlPc8OrKq(int id)
-        {
-            return Get(id);
-        }
     }
 }

@@ -22,14 +22,14 @@ namespace Protocol
             name = value = string.Empty;
             // Leaves id at -1 and both strings empty when the pattern does not match, so callers
             // can rely on the outputs even after a false return.
-            Match m = Regex.Match(input, Strings.OhlPc8OrKq(824));
+            Match m = Regex.Match(input, Strings.Get(824));
             if (!m.Success)
             {
                 return false;
             }
-            id = Convert.ToInt32(m.Groups[Strings.OhlPc8OrKq(934)].Value);
-            name = m.Groups[Strings.OhlPc8OrKq(942)].Value;
-            value = m.Groups[Strings.OhlPc8OrKq(954)].Value;
+            id = Convert.ToInt32(m.Groups[Strings.Get(934)].Value);
+            name = m.Groups[Strings.Get(942)].Value;
+            value = m.Groups[Strings.Get(954)].Value;
             return true;
         }
 
@@ -105,7 +105,7 @@ namespace Protocol
         {
             // Split and parse run only after the pattern accepts the text, so Convert.ToInt32 sees
             // only what the pattern allows.
-            if (!Regex.IsMatch(address, Strings.OhlPc8OrKq(0x3c6)))
+            if (!Regex.IsMatch(address, Strings.Get(0x3c6)))
             {
                 return false;
             }
@@ -154,7 +154,7 @@ namespace Protocol
         {
             // The device numbers memory slots from 0 and the model from 1, hence memory - 1.
             // ParsePluRecord adds the 1 back.
-            string s = string.Format(Strings.OhlPc8OrKq(0x40c), new object[] { plu.memory - 1, plu.prod_id, plu.price, plu.discount, plu.name, plu.barcode, (char)plu.unit, (char)plu.attrib, plu.tax, plu.change_price ? Strings.OhlPc8OrKq(0x48c) : Strings.OhlPc8OrKq(0x47e), plu.purchase_price, plu.stock, plu.point_order });
+            string s = string.Format(Strings.Get(0x40c), new object[] { plu.memory - 1, plu.prod_id, plu.price, plu.discount, plu.name, plu.barcode, (char)plu.unit, (char)plu.attrib, plu.tax, plu.change_price ? Strings.Get(0x48c) : Strings.Get(0x47e), plu.purchase_price, plu.stock, plu.point_order });
             // Code page 1256 matches EncodeFixedString, so names encode the same in text and
             // binary forms.
             return Encoding.GetEncoding(0x4e8).GetBytes(s);
@@ -277,16 +277,16 @@ namespace Protocol
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsTrimmedMatch(string text)
         {
-            return text.Trim().Equals(Strings.OhlPc8OrKq(0x498));
+            return text.Trim().Equals(Strings.Get(0x498));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool TryParseCount(string text, out int count)
         {
-            Match match = Regex.Match(text.Trim(), Strings.OhlPc8OrKq(0x4a8));
+            Match match = Regex.Match(text.Trim(), Strings.Get(0x4a8));
             if (match.Success)
             {
-                count = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x4da)].Value);
+                count = Convert.ToInt32(match.Groups[Strings.Get(0x4da)].Value);
                 return true;
             }
             count = -1;
@@ -297,24 +297,24 @@ namespace Protocol
         internal static Selvaren.Model.netPLU ParsePluRecord(string record)
         {
             Selvaren.Model.netPLU uplu = new Selvaren.Model.netPLU();
-            Match match = Regex.Match(record, Strings.OhlPc8OrKq(0x4e8));
+            Match match = Regex.Match(record, Strings.Get(0x4e8));
             if (!match.Success)
             {
                 return null;
             }
             // Parsed records always get attrib 0x4E, because the text format carries no attribute.
             uplu.attrib = 0x4e;
-            uplu.barcode = match.Groups[Strings.OhlPc8OrKq(0x668)].Value;
-            uplu.change_price = (match.Groups[Strings.OhlPc8OrKq(0x67a)].Value == Strings.OhlPc8OrKq(0x48c)) ? true : false;
-            uplu.discount = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x696)].Value);
-            uplu.name = match.Groups[Strings.OhlPc8OrKq(0x3ae)].Value;
-            uplu.memory = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x6aa)].Value) + 1;
-            uplu.price = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x6c0)].Value);
-            uplu.purchase_price = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x6ce)].Value);
-            uplu.prod_id = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x6ee)].Value);
-            uplu.tax = Convert.ToByte(match.Groups[Strings.OhlPc8OrKq(0x706)].Value);
+            uplu.barcode = match.Groups[Strings.Get(0x668)].Value;
+            uplu.change_price = (match.Groups[Strings.Get(0x67a)].Value == Strings.Get(0x48c)) ? true : false;
+            uplu.discount = Convert.ToInt32(match.Groups[Strings.Get(0x696)].Value);
+            uplu.name = match.Groups[Strings.Get(0x3ae)].Value;
+            uplu.memory = Convert.ToInt32(match.Groups[Strings.Get(0x6aa)].Value) + 1;
+            uplu.price = Convert.ToInt32(match.Groups[Strings.Get(0x6c0)].Value);
+            uplu.purchase_price = Convert.ToInt32(match.Groups[Strings.Get(0x6ce)].Value);
+            uplu.prod_id = Convert.ToInt32(match.Groups[Strings.Get(0x6ee)].Value);
+            uplu.tax = Convert.ToByte(match.Groups[Strings.Get(0x706)].Value);
             // Unit is the first character of its group and throws if that group is empty.
-            uplu.unit = (byte)match.Groups[Strings.OhlPc8OrKq(0x710)].Value[0];
+            uplu.unit = (byte)match.Groups[Strings.Get(0x710)].Value[0];
             return uplu;
         }
 
@@ -322,13 +322,13 @@ namespace Protocol
         internal static bool TryParseIntPair(string text, out int first, out int second)
         {
             first = second = -1;
-            Match match = Regex.Match(text, Strings.OhlPc8OrKq(0x71c));
+            Match match = Regex.Match(text, Strings.Get(0x71c));
             if (!match.Success)
             {
                 return false;
             }
-            first = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x76e)].Value);
-            second = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x780)].Value);
+            first = Convert.ToInt32(match.Groups[Strings.Get(0x76e)].Value);
+            second = Convert.ToInt32(match.Groups[Strings.Get(0x780)].Value);
             return true;
         }
 
@@ -336,14 +336,14 @@ namespace Protocol
         internal static bool TryParseLongTriple(string text, out long first, out long second, out long third)
         {
             first = third = second = -1L;
-            Match match = Regex.Match(text, Strings.OhlPc8OrKq(0x78e));
+            Match match = Regex.Match(text, Strings.Get(0x78e));
             if (!match.Success)
             {
                 return false;
             }
-            first = Convert.ToInt64(match.Groups[Strings.OhlPc8OrKq(0x824)].Value);
-            second = Convert.ToInt64(match.Groups[Strings.OhlPc8OrKq(0x83e)].Value);
-            third = Convert.ToInt64(match.Groups[Strings.OhlPc8OrKq(0x85a)].Value);
+            first = Convert.ToInt64(match.Groups[Strings.Get(0x824)].Value);
+            second = Convert.ToInt64(match.Groups[Strings.Get(0x83e)].Value);
+            third = Convert.ToInt64(match.Groups[Strings.Get(0x85a)].Value);
             return true;
         }
 
@@ -359,16 +359,16 @@ namespace Protocol
             // silently, and the method always returns true.
             for (int index = 1; index < strArray.Length; index++)
             {
-                match = Regex.Match(strArray[index], Strings.OhlPc8OrKq(0x87a));
+                match = Regex.Match(strArray[index], Strings.Get(0x87a));
                 if (match.Success)
                 {
                     Selvaren.Model.netDailyReportDetail item = new Selvaren.Model.netDailyReportDetail();
-                    item.Discount = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x696)].Value);
-                    item.Name = match.Groups[Strings.OhlPc8OrKq(0x3ae)].Value;
-                    item.Price = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x6c0)].Value);
-                    item.Product_id = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x6ee)].Value);
-                    item.Weight_quantity = Convert.ToInt32(match.Groups[Strings.OhlPc8OrKq(0x936)].Value);
-                    item.Unit = (byte)match.Groups[Strings.OhlPc8OrKq(0x710)].Value[0];
+                    item.Discount = Convert.ToInt32(match.Groups[Strings.Get(0x696)].Value);
+                    item.Name = match.Groups[Strings.Get(0x3ae)].Value;
+                    item.Price = Convert.ToInt32(match.Groups[Strings.Get(0x6c0)].Value);
+                    item.Product_id = Convert.ToInt32(match.Groups[Strings.Get(0x6ee)].Value);
+                    item.Weight_quantity = Convert.ToInt32(match.Groups[Strings.Get(0x936)].Value);
+                    item.Unit = (byte)match.Groups[Strings.Get(0x710)].Value[0];
                     details.Add(item);
                 }
             }
@@ -380,7 +380,7 @@ namespace Protocol
         {
             // The character goes into the pattern as-is, so a regex metacharacter acts as one
             // there and is not matched literally.
-            return Regex.Match(text, string.Format(Strings.OhlPc8OrKq(0x94a), (char)character)).Success;
+            return Regex.Match(text, string.Format(Strings.Get(0x94a), (char)character)).Success;
         }
     }
 }

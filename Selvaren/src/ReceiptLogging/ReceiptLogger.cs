@@ -58,7 +58,7 @@ namespace ReceiptLogging{
 				// Resolved once under the documents folder and cached for the life of the process.
 				if (ReceiptLogger.messageLogPath == string.Empty)
 				{
-					ReceiptLogger.messageLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.OhlPc8OrKq(130));
+					ReceiptLogger.messageLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.Get(130));
 				}
 				return ReceiptLogger.messageLogPath;
 			}
@@ -71,7 +71,7 @@ namespace ReceiptLogging{
 			{
 				if (ReceiptLogger.headerLogPath == string.Empty)
 				{
-					ReceiptLogger.headerLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.OhlPc8OrKq(160));
+					ReceiptLogger.headerLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.Get(160));
 				}
 				return ReceiptLogger.headerLogPath;
 			}
@@ -84,7 +84,7 @@ namespace ReceiptLogging{
 			{
 				if (ReceiptLogger.detailLogPath == string.Empty)
 				{
-					ReceiptLogger.detailLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.OhlPc8OrKq(196));
+					ReceiptLogger.detailLogPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), Localization.Strings.Get(196));
 				}
 				return ReceiptLogger.detailLogPath;
 			}
@@ -177,13 +177,13 @@ namespace ReceiptLogging{
 						{
 							// Uses the same format string as QueueHeader, so the heading line
 							// lines up with the five header columns.
-							ReceiptLogger.headerWriter.WriteLine(string.Format(Localization.Strings.OhlPc8OrKq(232), new object[]
+							ReceiptLogger.headerWriter.WriteLine(string.Format(Localization.Strings.Get(232), new object[]
 							{
-								Localization.Strings.OhlPc8OrKq(274),
-								Localization.Strings.OhlPc8OrKq(282),
-								Localization.Strings.OhlPc8OrKq(310),
-								Localization.Strings.OhlPc8OrKq(332),
-								Localization.Strings.OhlPc8OrKq(356)
+								Localization.Strings.Get(274),
+								Localization.Strings.Get(282),
+								Localization.Strings.Get(310),
+								Localization.Strings.Get(332),
+								Localization.Strings.Get(356)
 							}));
 						}
 					}
@@ -217,17 +217,17 @@ namespace ReceiptLogging{
 						ReceiptLogger.detailWriter = File.AppendText(ReceiptLogger.DetailLogPath);
 						if (!flag)
 						{
-							ReceiptLogger.detailWriter.WriteLine(string.Format(Localization.Strings.OhlPc8OrKq(390), new object[]
+							ReceiptLogger.detailWriter.WriteLine(string.Format(Localization.Strings.Get(390), new object[]
 							{
-								Localization.Strings.OhlPc8OrKq(274),
-								Localization.Strings.OhlPc8OrKq(282),
-								Localization.Strings.OhlPc8OrKq(310),
-								Localization.Strings.OhlPc8OrKq(332),
-								Localization.Strings.OhlPc8OrKq(464),
-								Localization.Strings.OhlPc8OrKq(488),
-								Localization.Strings.OhlPc8OrKq(500),
-								Localization.Strings.OhlPc8OrKq(534),
-								Localization.Strings.OhlPc8OrKq(548)
+								Localization.Strings.Get(274),
+								Localization.Strings.Get(282),
+								Localization.Strings.Get(310),
+								Localization.Strings.Get(332),
+								Localization.Strings.Get(464),
+								Localization.Strings.Get(488),
+								Localization.Strings.Get(500),
+								Localization.Strings.Get(534),
+								Localization.Strings.Get(548)
 							}));
 						}
 					}
@@ -259,7 +259,7 @@ namespace ReceiptLogging{
 					}
 					// Shares its format with QueueMessage, except that the third value here is the
 					// numeric code rather than a detail string.
-					ReceiptLogger.messageWriter.WriteLine(string.Format(Localization.Strings.OhlPc8OrKq(616), message, System.DateTime.Now.ToString(), code));
+					ReceiptLogger.messageWriter.WriteLine(string.Format(Localization.Strings.Get(616), message, System.DateTime.Now.ToString(), code));
 					ReceiptLogger.messageWriter.Flush();
 				}
 				catch (Exception)
@@ -278,7 +278,7 @@ namespace ReceiptLogging{
 			lock (ReceiptLogger.syncRoot)
 			{
 				// Only buffered; nothing reaches the file until FlushMessages is called.
-				this.messageLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(616), message, System.DateTime.Now.ToString(), detail));
+				this.messageLines.Add(string.Format(Localization.Strings.Get(616), message, System.DateTime.Now.ToString(), detail));
 			}
 		}
 
@@ -292,7 +292,7 @@ namespace ReceiptLogging{
 			lock (ReceiptLogger.syncRoot)
 			{
 				// The timestamp is taken when the line is queued, not when it is flushed.
-				this.headerLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(232), new object[]
+				this.headerLines.Add(string.Format(Localization.Strings.Get(232), new object[]
 				{
 					this.Prefix,
 					System.DateTime.Now.ToString(),
@@ -320,7 +320,7 @@ namespace ReceiptLogging{
 					// value with a different format.
 					if (netReceiptDetail.Unit == 87)
 					{
-						this.detailLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(642), new object[]
+						this.detailLines.Add(string.Format(Localization.Strings.Get(642), new object[]
 						{
 							this.Prefix,
 							System.DateTime.Now.ToString(),
@@ -331,12 +331,12 @@ namespace ReceiptLogging{
 							(float)netReceiptDetail.Weight_quantity / 1000f,
 							netReceiptDetail.Price,
 							netReceiptDetail.Total_price,
-							Localization.Strings.OhlPc8OrKq(730)
+							Localization.Strings.Get(730)
 						}));
 					}
 					else
 					{
-						this.detailLines.Add(string.Format(Localization.Strings.OhlPc8OrKq(736), new object[]
+						this.detailLines.Add(string.Format(Localization.Strings.Get(736), new object[]
 						{
 							this.Prefix,
 							System.DateTime.Now.ToString(),
@@ -347,7 +347,7 @@ namespace ReceiptLogging{
 							netReceiptDetail.Weight_quantity,
 							netReceiptDetail.Price,
 							netReceiptDetail.Total_price,
-							Localization.Strings.OhlPc8OrKq(818)
+							Localization.Strings.Get(818)
 						}));
 					}
 				}

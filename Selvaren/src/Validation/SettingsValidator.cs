@@ -16,23 +16,23 @@ namespace Validation
             // terminator, so a 30-byte field takes 29 characters.
             if (setting.GorfehName.Length > 0x1d)
             {
-                message = Strings.OhlPc8OrKq(0x95c) + 0x1d.ToString();
+                message = Strings.Get(0x95c) + 0x1d.ToString();
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             if ((setting.WorkstationNumber > 0xff) || (setting.WorkstationNumber < 0))
             {
-                message = Strings.OhlPc8OrKq(0x9a6);
+                message = Strings.Get(0x9a6);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             if ((setting.TaxAmount > 0x63) || (setting.TaxAmount < 0))
             {
-                message = Strings.OhlPc8OrKq(0x9f2);
+                message = Strings.Get(0x9f2);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             // Currency must be exactly 3 or 4, and any other value is rejected.
             if ((setting.Currency != 3) && (setting.Currency != 4))
             {
-                message = Strings.OhlPc8OrKq(0xa3c);
+                message = Strings.Get(0xa3c);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             return Selvaren.Net.CommandResult.OK;
@@ -48,7 +48,7 @@ namespace Validation
                 // long stops the check.
                 if (str.Length >= 0x20)
                 {
-                    message = Strings.OhlPc8OrKq(0xaac) + 0x1f.ToString();
+                    message = Strings.Get(0xaac) + 0x1f.ToString();
                     return Selvaren.Net.CommandResult.ExceptionError;
                 }
             }
@@ -56,7 +56,7 @@ namespace Validation
             {
                 if (str.Length >= 0x20)
                 {
-                    message = Strings.OhlPc8OrKq(0xaac) + 0x1f.ToString();
+                    message = Strings.Get(0xaac) + 0x1f.ToString();
                     return Selvaren.Net.CommandResult.ExceptionError;
                 }
             }
@@ -70,7 +70,7 @@ namespace Validation
             // The device takes 1 to 4 users. An empty list is rejected as well.
             if ((users.Count == 0) || (users.Count > 4))
             {
-                message = Strings.OhlPc8OrKq(0xaf8);
+                message = Strings.Get(0xaf8);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             foreach (netUser user in users)
@@ -78,12 +78,12 @@ namespace Validation
                 // Passwords must be 1 to 5 characters.
                 if ((user.Password.Length == 0) || (user.Password.Length > 5))
                 {
-                    message = Strings.OhlPc8OrKq(0xb30);
+                    message = Strings.Get(0xb30);
                     return Selvaren.Net.CommandResult.ExceptionError;
                 }
                 if ((user.Role != UserRole.NormalUser) && (user.Role != UserRole.AdminUser))
                 {
-                    message = Strings.OhlPc8OrKq(0xb72);
+                    message = Strings.Get(0xb72);
                     return Selvaren.Net.CommandResult.ExceptionError;
                 }
             }
@@ -104,35 +104,35 @@ namespace Validation
             // BarcodeLength+1 is 20.
             if (plu.barcode.Length >= 20)
             {
-                message = Strings.OhlPc8OrKq(0xc34) + 0x13.ToString();
+                message = Strings.Get(0xc34) + 0x13.ToString();
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             if ((plu.discount < 0) || !FitsInBytes(plu.discount, 4))
             {
-                message = Strings.OhlPc8OrKq(0xc6e);
+                message = Strings.Get(0xc6e);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             if ((plu.price < 0) || !FitsInBytes(plu.price, 4))
             {
-                message = Strings.OhlPc8OrKq(0xc6e);
+                message = Strings.Get(0xc6e);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             if ((plu.prod_id < 0) || !FitsInBytes(plu.prod_id, 4))
             {
-                message = Strings.OhlPc8OrKq(0xca4);
+                message = Strings.Get(0xca4);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             // memory starts at 1 here, because the wire value is memory - 1.
             if ((plu.memory < 1) || !FitsInBytes(plu.memory - 1, 4))
             {
-                message = Strings.OhlPc8OrKq(0xcfc);
+                message = Strings.Get(0xcfc);
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             // A 30-byte name field takes 29 characters at most, which agrees with the
             // EncodeFixedString cut.
             if (plu.name.Length >= 30)
             {
-                message = Strings.OhlPc8OrKq(0xd54) + 0x1d.ToString();
+                message = Strings.Get(0xd54) + 0x1d.ToString();
                 return Selvaren.Net.CommandResult.ExceptionError;
             }
             return Selvaren.Net.CommandResult.OK;
