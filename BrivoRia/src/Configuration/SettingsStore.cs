@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Win32;
-using System.Runtime.CompilerServices;
 
 namespace Configuration
 {
@@ -28,12 +27,10 @@ namespace Configuration
 
         public static string Password
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return SettingsStore.password;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 SettingsStore.password = value;
@@ -42,12 +39,10 @@ namespace Configuration
 
         public static string DatabaseServer
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return SettingsStore.databaseServer;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 SettingsStore.databaseServer = value;
@@ -56,12 +51,10 @@ namespace Configuration
 
         public static string DatabaseName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return SettingsStore.databaseName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 SettingsStore.databaseName = value;
@@ -70,12 +63,10 @@ namespace Configuration
 
         public static string UserId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return SettingsStore.userId;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 SettingsStore.userId = value;
@@ -84,12 +75,10 @@ namespace Configuration
 
         public static bool IsDirectConnectionString
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return SettingsStore.isDirectConnectionString;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 SettingsStore.isDirectConnectionString = value;
@@ -98,31 +87,26 @@ namespace Configuration
 
         public static string DirectConnectionString
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return SettingsStore.directConnectionString;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 SettingsStore.directConnectionString = value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static RegistryKey GetRegistryKey()
         {
             return SettingsStore.registryKey;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void SetRegistryKey(RegistryKey value)
         {
             SettingsStore.registryKey = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static SettingsStore()
         {
             // CreateSubKey opens the key if it exists or creates it, so the first load finds it
@@ -134,7 +118,6 @@ namespace Configuration
         /// Fills every setting from the registry, using a default for each missing value; returns
         /// false on any error, and settings read before the failure stay changed.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool LoadSettings()
         {
             try
@@ -162,7 +145,6 @@ namespace Configuration
         /// Writes every setting under the same names LoadSettings reads; returns false if any write
         /// fails, and values already written stay.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool SaveSettings()
         {
             try
@@ -183,13 +165,11 @@ namespace Configuration
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetWorkstationListXml()
         {
             return SettingsStore.workstationListXml;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetWorkstationListXml(string value)
         {
             SettingsStore.workstationListXml = value;

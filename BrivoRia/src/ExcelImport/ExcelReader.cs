@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -15,7 +14,6 @@ namespace ExcelImport
     /// </summary>
     internal class ExcelReader
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static int GetColumnIndex(Cell e)
         {
             // Reads every letter of the reference, so "A1" gives 0, "C7" gives 2 and "AA3" gives
@@ -28,7 +26,6 @@ namespace ExcelImport
             return index - 1;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetCellValue(SpreadsheetDocument e, Cell m)
         {
             SharedStringTablePart sharedStringTablePart = e.WorkbookPart.SharedStringTablePart;
@@ -44,7 +41,6 @@ namespace ExcelImport
             return text;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DataTable ReadSheetToTable(string e)
         {
             DataTable dataTable = new DataTable();

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using Selvaren.Model;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace ProductFileImport
 {
@@ -14,7 +13,6 @@ namespace ProductFileImport
         /// Reads a tab-separated product file in code page 1256 and skips its header line. On any
         /// error it shows the message and returns null, not a partial list.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static List<netPLU> ReadProductFile(string e)
         {
             List<netPLU> list = new List<netPLU>();

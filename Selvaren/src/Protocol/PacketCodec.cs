@@ -4,7 +4,6 @@ namespace Protocol
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     using System.Text;
     using System.Text.RegularExpressions;
@@ -15,7 +14,6 @@ namespace Protocol
     /// </summary>
     internal class PacketCodec
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool TryParseHeader(string input, out int id, out string name, out string value)
         {
             id = -1;
@@ -33,7 +31,6 @@ namespace Protocol
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object BytesToStruct(byte[] data, int size, Type type)
         {
             // Data is copied to unmanaged memory because PtrToStructure reads from a pointer. data
@@ -53,7 +50,6 @@ namespace Protocol
             return obj;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] StructToBytes(object structure, int size, Type type)
         {
             byte[] buffer = new byte[size];
@@ -72,7 +68,6 @@ namespace Protocol
             return buffer;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] NetworkSettingToBytes(Selvaren.Model.netNetworkSetting setting, out Selvaren.Net.CommandResult result)
         {
             // Layout is 16-byte server IP, 4-byte port, 20-byte SSID, two 16-byte upper-cased mode
@@ -100,7 +95,6 @@ namespace Protocol
             return bytes.ToArray();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsValidIp(string address)
         {
             // Split and parse run only after the pattern accepts the text, so Convert.ToInt32 sees
@@ -120,7 +114,6 @@ namespace Protocol
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Selvaren.Model.netNetworkSetting ReadNetworkSetting(BinaryReader reader)
         {
             Selvaren.Model.netNetworkSetting setting = new Selvaren.Model.netNetworkSetting();
@@ -149,7 +142,6 @@ namespace Protocol
             return setting;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] FormatPluRecord(Selvaren.Model.netPLU plu)
         {
             // The device numbers memory slots from 0 and the model from 1, hence memory - 1.
@@ -160,13 +152,11 @@ namespace Protocol
             return Encoding.GetEncoding(0x4e8).GetBytes(s);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] EncodeIntAsText(int value)
         {
             return Encoding.GetEncoding(0x4e8).GetBytes(value.ToString());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] PluToBytes(Selvaren.Model.netPLU plu)
         {
             try
@@ -214,13 +204,11 @@ namespace Protocol
         /// <summary>
         /// Runs the record once through the binary encoder and discards the bytes.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void Warmup(Selvaren.Model.netPLU plu)
         {
             PluToBytes(plu);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] EncodeLittleEndianInt(int value, int length)
         {
             // Writes low byte first. 300 with length 4 gives 2C 01 00 00. Bits above length*8 are
@@ -234,7 +222,6 @@ namespace Protocol
             return buffer;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] EncodeFixedString(string text, int length)
         {
             // Text is cut to length-1 characters so the last byte can hold the terminator. Text
@@ -262,25 +249,21 @@ namespace Protocol
             return destinationArray;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte CharToByte(char value)
         {
             return (byte)value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte BoolToByte(bool value)
         {
             return (byte)(value ? 1 : 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsTrimmedMatch(string text)
         {
             return text.Trim().Equals(Strings.Get(0x498));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool TryParseCount(string text, out int count)
         {
             Match match = Regex.Match(text.Trim(), Strings.Get(0x4a8));
@@ -293,7 +276,6 @@ namespace Protocol
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Selvaren.Model.netPLU ParsePluRecord(string record)
         {
             Selvaren.Model.netPLU uplu = new Selvaren.Model.netPLU();
@@ -318,7 +300,6 @@ namespace Protocol
             return uplu;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool TryParseIntPair(string text, out int first, out int second)
         {
             first = second = -1;
@@ -332,7 +313,6 @@ namespace Protocol
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool TryParseLongTriple(string text, out long first, out long second, out long third)
         {
             first = third = second = -1L;
@@ -347,7 +327,6 @@ namespace Protocol
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ParseDailyReport(string report, IList<Selvaren.Model.netDailyReportDetail> details)
         {
             // Drops the last three characters of the report before splitting, and throws if the
@@ -375,7 +354,6 @@ namespace Protocol
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ContainsChar(string text, byte character)
         {
             // The character goes into the pattern as-is, so a regex metacharacter acts as one

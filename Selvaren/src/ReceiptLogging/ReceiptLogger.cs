@@ -38,12 +38,10 @@ namespace ReceiptLogging{
 
 		public string Prefix
 		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.prefix;
 			}
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			set
 			{
 				this.prefix = value;
@@ -52,7 +50,6 @@ namespace ReceiptLogging{
 
 		private static string MessageLogPath
 		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				// Resolved once under the documents folder and cached for the life of the process.
@@ -66,7 +63,6 @@ namespace ReceiptLogging{
 
 		private static string HeaderLogPath
 		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				if (ReceiptLogger.headerLogPath == string.Empty)
@@ -79,7 +75,6 @@ namespace ReceiptLogging{
 
 		private static string DetailLogPath
 		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				if (ReceiptLogger.detailLogPath == string.Empty)
@@ -95,7 +90,6 @@ namespace ReceiptLogging{
 		/// reopens the file in append mode. Takes the same lock as the flushes, so none is cut off
 		/// halfway.
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void CloseWriters()
 		{
 			lock (ReceiptLogger.syncRoot)
@@ -118,7 +112,6 @@ namespace ReceiptLogging{
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void FlushMessages()
 		{
 			if (!Selvaren.Net.Workstation.EnableLog)
@@ -150,7 +143,6 @@ namespace ReceiptLogging{
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void FlushHeaders()
 		{
 			if (!Selvaren.Net.Workstation.EnableLog)
@@ -194,7 +186,6 @@ namespace ReceiptLogging{
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void FlushDetails()
 		{
 			if (!Selvaren.Net.Workstation.EnableLog)
@@ -242,7 +233,6 @@ namespace ReceiptLogging{
 		/// Unlike the Queue methods this writes straight to the file and flushes at once; any I/O
 		/// failure is swallowed so logging never breaks the caller.
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void LogMessage(string message, int code)
 		{
 			if (!Selvaren.Net.Workstation.EnableLog)
@@ -268,7 +258,6 @@ namespace ReceiptLogging{
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void QueueMessage(string message, string detail)
 		{
 			if (!Selvaren.Net.Workstation.EnableLog)
@@ -282,7 +271,6 @@ namespace ReceiptLogging{
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void QueueHeader(Selvaren.Model.netReceiptHeader header)
 		{
 			if (!Selvaren.Net.Workstation.EnableLog)
@@ -303,7 +291,6 @@ namespace ReceiptLogging{
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void QueueDetails(List<Selvaren.Model.netReceiptDetail> details)
 		{
 			if (!Selvaren.Net.Workstation.EnableLog)
@@ -354,7 +341,6 @@ namespace ReceiptLogging{
 			}
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void Dispose()
 		{
 			// Dispose closes the static writers shared by all instances, not per-instance
@@ -362,7 +348,6 @@ namespace ReceiptLogging{
 			ReceiptLogger.CloseWriters();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public ReceiptLogger()
 		{
 			this.headerLines = new List<string>();
@@ -370,7 +355,6 @@ namespace ReceiptLogging{
 			this.messageLines = new List<string>();
 		}
 
-		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		static ReceiptLogger()
 		{
 			// Empty strings, not null, are the "not yet computed" marker the path properties test

@@ -4,11 +4,9 @@ namespace Validation
     using Selvaren.Model.ConstDefines;
     using Localization;
     using System.Collections.Generic;
-    using System.Runtime.CompilerServices;
 
     internal class SettingsValidator
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Selvaren.Net.CommandResult ValidateSystemSetting(netSystemSetting setting, out string message)
         {
             message = "";
@@ -38,7 +36,6 @@ namespace Validation
             return Selvaren.Net.CommandResult.OK;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Selvaren.Net.CommandResult ValidatePrinterSetting(netPrinterSetting setting, out string message)
         {
             message = "";
@@ -63,7 +60,6 @@ namespace Validation
             return Selvaren.Net.CommandResult.OK;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Selvaren.Net.CommandResult ValidateUsers(IList<netUser> users, out string message)
         {
             message = "";
@@ -90,7 +86,6 @@ namespace Validation
             return Selvaren.Net.CommandResult.OK;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Selvaren.Net.CommandResult ValidatePlu(netPLU plu, out string message)
         {
             message = string.Empty;
@@ -138,7 +133,6 @@ namespace Validation
             return Selvaren.Net.CommandResult.OK;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool FitsInBytes(int value, int byteCount)
         {
             // The loop divides by 255, not 256, so it counts base-255 digits. Zero and negatives
@@ -154,7 +148,6 @@ namespace Validation
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Selvaren.Net.CommandResult ValidatePluList(List<netPLU> plus, out string message)
         {
             Selvaren.Net.CommandResult result;

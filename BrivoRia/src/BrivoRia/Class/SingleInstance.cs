@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace BrivoRia.Class
 {
@@ -12,7 +11,6 @@ namespace BrivoRia.Class
         /// Returns true only for the first copy that creates the named mutex; later copies show a
         /// message and get false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool EnsureSingleInstance(string appName)
         {
             bool result;

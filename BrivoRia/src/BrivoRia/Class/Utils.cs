@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace BrivoRia.Class
 {
@@ -8,7 +7,6 @@ namespace BrivoRia.Class
         /// <summary>
         /// Returns def when the value cannot be converted to int; a null value gives 0, not def.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int GetInt(object value, int def = 0)
         {
             try
@@ -24,7 +22,6 @@ namespace BrivoRia.Class
         /// <summary>
         /// Returns the trimmed text, or def when value is null.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetString(object value, string def = "")
         {
             try
@@ -40,7 +37,6 @@ namespace BrivoRia.Class
         /// <summary>
         /// Returns def when the value is not a number or lies outside 0 to 255.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte GetByte(object value, byte def = 0)
         {
             try
