@@ -14,48 +14,48 @@ namespace ExcelImport
     /// </summary>
     internal class ExcelReader
     {
-        private static int GetColumnIndex(Cell e)
+        private static int GetColumnIndex(Cell cell)
         {
             // Reads every letter of the reference, so "A1" gives 0, "C7" gives 2 and "AA3" gives
             // 26.
             int index = 0;
-            for (int i = 0; i < e.CellReference.Value.Length && char.IsLetter(e.CellReference.Value[i]); i++)
+            for (int i = 0; i < cell.CellReference.Value.Length && char.IsLetter(cell.CellReference.Value[i]); i++)
             {
-                index = index * 26 + e.CellReference.Value[i] - 64;
+                index = index * 26 + cell.CellReference.Value[i] - 64;
             }
             return index - 1;
         }
 
-        private static string GetCellValue(SpreadsheetDocument e, Cell m)
+        private static string GetCellValue(SpreadsheetDocument document, Cell cell)
         {
-            SharedStringTablePart sharedStringTablePart = e.WorkbookPart.SharedStringTablePart;
+            SharedStringTablePart sharedStringTablePart = document.WorkbookPart.SharedStringTablePart;
             // A cell with only formatting has no value and reads as empty; an inline string holds
             // its text in the cell itself.
-            string text = m.CellValue == null ? (m.InlineString == null ? "" : m.InlineString.InnerText) : m.CellValue.InnerXml;
+            string text = cell.CellValue == null ? (cell.InlineString == null ? "" : cell.InlineString.InnerText) : cell.CellValue.InnerXml;
             // Shared-string cells hold an index into the workbook's string table instead of the
             // text itself.
-            if (m.DataType != null && m.DataType.Value == CellValues.SharedString)
+            if (cell.DataType != null && cell.DataType.Value == CellValues.SharedString)
             {
                 text = sharedStringTablePart.SharedStringTable.ChildElements[int.Parse(text)].InnerText;
             }
             return text;
         }
 
-        public static DataTable ReadSheetToTable(string e)
+        public static DataTable ReadSheetToTable(string path)
         {
             DataTable dataTable = new DataTable();
-            int num;
-            int num2;
-            using (SpreadsheetDocument spreadsheetDocument = SpreadsheetDocument.Open(e, false))
+            int columnIndex;
+            int columnCount;
+            using (SpreadsheetDocument spreadsheetDocument = SpreadsheetDocument.Open(path, false))
             {
                 WorkbookPart workbookPart = spreadsheetDocument.WorkbookPart;
                 // Only the first sheet in workbook order is read; any other sheets are ignored.
                 string id = spreadsheetDocument.WorkbookPart.Workbook.GetFirstChild<Sheets>().Elements<Sheet>().First<Sheet>().Id.Value;
-                IEnumerable<Row> enumerable = ((WorksheetPart)spreadsheetDocument.WorkbookPart.GetPartById(id)).Worksheet.GetFirstChild<SheetData>().Descendants<Row>();
-                num2 = 0;
+                IEnumerable<Row> rows = ((WorksheetPart)spreadsheetDocument.WorkbookPart.GetPartById(id)).Worksheet.GetFirstChild<SheetData>().Descendants<Row>();
+                columnCount = 0;
                 // The header row ends at its first empty cell, and that count limits which columns
                 // are kept in later rows.
-                foreach (OpenXmlElement openXmlElement in enumerable.ElementAt(0))
+                foreach (OpenXmlElement openXmlElement in rows.ElementAt(0))
                 {
                     Cell cell = (Cell)openXmlElement;
                     string columnName = ExcelReader.GetCellValue(spreadsheetDocument, cell);
@@ -63,22 +63,22 @@ namespace ExcelImport
                     {
                         break;
                     }
-                    num2++;
+                    columnCount++;
                     dataTable.Columns.Add(columnName);
                 }
                 // Count and ElementAt walk the row sequence again on every pass, so the work grows
                 // with the square of the row count.
-                for (int i = 1; i < enumerable.Count<Row>(); i++)
+                for (int i = 1; i < rows.Count<Row>(); i++)
                 {
                     DataRow dataRow = dataTable.NewRow();
-                    foreach (OpenXmlElement openXmlElement in enumerable.ElementAt(i))
+                    foreach (OpenXmlElement openXmlElement in rows.ElementAt(i))
                     {
                         Cell cell = (Cell)openXmlElement;
-                        num = ExcelReader.GetColumnIndex(cell);
+                        columnIndex = ExcelReader.GetColumnIndex(cell);
                         // Cells to the right of the last header column are dropped.
-                        if (num < num2)
+                        if (columnIndex < columnCount)
                         {
-                            dataRow[num] = ExcelReader.GetCellValue(spreadsheetDocument, cell);
+                            dataRow[columnIndex] = ExcelReader.GetCellValue(spreadsheetDocument, cell);
                         }
                     }
                     dataTable.Rows.Add(dataRow);

@@ -13,38 +13,38 @@ namespace ProductFileImport
         /// Reads a tab-separated product file in code page 1256 and skips its header line. On any
         /// error it shows the message and returns null, not a partial list.
         /// </summary>
-        internal static List<netPLU> ReadProductFile(string e)
+        internal static List<netPLU> ReadProductFile(string path)
         {
             List<netPLU> list = new List<netPLU>();
             try
             {
-                string[] array = File.ReadAllLines(e, Encoding.GetEncoding(1256));
-                for (int i = 1; i < array.Length; i++)
+                string[] lines = File.ReadAllLines(path, Encoding.GetEncoding(1256));
+                for (int i = 1; i < lines.Length; i++)
                 {
                     // Each line needs at least eleven tab-separated fields; a shorter line throws
                     // and ends the whole import.
-                    string[] array2 = array[i].Split('\t');
+                    string[] fields = lines[i].Split('\t');
                     netPLU item = new netPLU
                     {
-                        memory = Convert.ToInt32(array2[0]),
-                        prod_id = Convert.ToInt32(array2[1]),
-                        name = array2[2],
-                        barcode = array2[3],
-                        price = Convert.ToInt32(array2[4]),
-                        purchase_price = Convert.ToInt32(array2[5]),
-                        tax = Convert.ToByte(array2[6]),
-                        stock = Convert.ToInt32(array2[7]),
-                        point_order = Convert.ToInt32(array2[8]),
+                        memory = Convert.ToInt32(fields[0]),
+                        prod_id = Convert.ToInt32(fields[1]),
+                        name = fields[2],
+                        barcode = fields[3],
+                        price = Convert.ToInt32(fields[4]),
+                        purchase_price = Convert.ToInt32(fields[5]),
+                        tax = Convert.ToByte(fields[6]),
+                        stock = Convert.ToInt32(fields[7]),
+                        point_order = Convert.ToInt32(fields[8]),
                         attrib = 78,
-                        change_price = array2[9].ToLower().Equals("بله")
+                        change_price = fields[9].ToLower().Equals("بله")
                     };
                     // The unit text is compared exactly, so any value that is not one of the two
                     // known words gets 65.
-                    if (array2[10] == "اصلي")
+                    if (fields[10] == "اصلي")
                     {
                         item.unit = 87;
                     }
-                    else if (array2[10] == "قسمت")
+                    else if (fields[10] == "قسمت")
                     {
                         item.unit = 81;
                     }

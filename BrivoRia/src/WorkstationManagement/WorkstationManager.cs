@@ -46,14 +46,14 @@ namespace WorkstationManagement
         /// Delegate.Combine and Delegate.Remove return null once no handler is left, which is why
         /// each raise checks for null first.
         /// </summary>
-        internal void AddWorkstationStatusChanged(WorkstationStatusHandler e) { this.workstationStatusChanged = (WorkstationManager.WorkstationStatusHandler)Delegate.Combine(workstationStatusChanged, e); }
-        internal void RemoveWorkstationStatusChanged(WorkstationStatusHandler e) { this.workstationStatusChanged = (WorkstationManager.WorkstationStatusHandler)Delegate.Remove(workstationStatusChanged, e); }
-        internal void AddInvoiceReceived(InvoiceReceivedHandler e) { this.invoiceReceived = (WorkstationManager.InvoiceReceivedHandler)Delegate.Combine(invoiceReceived, e); }
-        internal void RemoveInvoiceReceived(InvoiceReceivedHandler e) { this.invoiceReceived = (WorkstationManager.InvoiceReceivedHandler)Delegate.Remove(invoiceReceived, e); }
-        internal void AddListChanged(ListChangedHandler e) { this.listChanged = (WorkstationManager.ListChangedHandler)Delegate.Combine(listChanged, e); }
-        internal void RemoveListChanged(ListChangedHandler e) { this.listChanged = (WorkstationManager.ListChangedHandler)Delegate.Remove(listChanged, e); }
-        internal void AddErrorOccurred(ErrorHandler e) { this.errorOccurred = (WorkstationManager.ErrorHandler)Delegate.Combine(errorOccurred, e); }
-        internal void RemoveErrorOccurred(ErrorHandler e) { this.errorOccurred = (WorkstationManager.ErrorHandler)Delegate.Remove(errorOccurred, e); }
+        internal void AddWorkstationStatusChanged(WorkstationStatusHandler handler) { this.workstationStatusChanged = (WorkstationManager.WorkstationStatusHandler)Delegate.Combine(workstationStatusChanged, handler); }
+        internal void RemoveWorkstationStatusChanged(WorkstationStatusHandler handler) { this.workstationStatusChanged = (WorkstationManager.WorkstationStatusHandler)Delegate.Remove(workstationStatusChanged, handler); }
+        internal void AddInvoiceReceived(InvoiceReceivedHandler handler) { this.invoiceReceived = (WorkstationManager.InvoiceReceivedHandler)Delegate.Combine(invoiceReceived, handler); }
+        internal void RemoveInvoiceReceived(InvoiceReceivedHandler handler) { this.invoiceReceived = (WorkstationManager.InvoiceReceivedHandler)Delegate.Remove(invoiceReceived, handler); }
+        internal void AddListChanged(ListChangedHandler handler) { this.listChanged = (WorkstationManager.ListChangedHandler)Delegate.Combine(listChanged, handler); }
+        internal void RemoveListChanged(ListChangedHandler handler) { this.listChanged = (WorkstationManager.ListChangedHandler)Delegate.Remove(listChanged, handler); }
+        internal void AddErrorOccurred(ErrorHandler handler) { this.errorOccurred = (WorkstationManager.ErrorHandler)Delegate.Combine(errorOccurred, handler); }
+        internal void RemoveErrorOccurred(ErrorHandler handler) { this.errorOccurred = (WorkstationManager.ErrorHandler)Delegate.Remove(errorOccurred, handler); }
         void OnListChanged()
         {
             if (listChanged != null)
@@ -73,8 +73,8 @@ namespace WorkstationManagement
                 {
                     nodes.Add(new WorkstationNode() { IP = item.IPAddress, Port = item.Port });
                 }
-                XmlSerializer x = new XmlSerializer(typeof(List<WorkstationNode>));
-                x.Serialize(writer, nodes);
+                XmlSerializer serializer = new XmlSerializer(typeof(List<WorkstationNode>));
+                serializer.Serialize(writer, nodes);
                 writer.Close();
                 // LoadWorkstations reads the stored XML text back.
                 SettingsStore.SetWorkstationListXml(sb.ToString());
@@ -101,8 +101,8 @@ namespace WorkstationManagement
                 else
                 {
                     TextReader reader = new StringReader(SettingsStore.GetWorkstationListXml());
-                    XmlSerializer x = new XmlSerializer(typeof(List<WorkstationNode>));
-                    foreach (WorkstationNode item in (List<WorkstationNode>)x.Deserialize(reader))
+                    XmlSerializer serializer = new XmlSerializer(typeof(List<WorkstationNode>));
+                    foreach (WorkstationNode item in (List<WorkstationNode>)serializer.Deserialize(reader))
                     {
                         // Passing false keeps each add from raising ListChanged, so listeners get
                         // one notification after the whole list is loaded. An IP already in the
@@ -172,7 +172,7 @@ namespace WorkstationManagement
         /// change raised during Start finds no row and does not update the list view. The result of
         /// Start is returned even though the terminal is kept either way.
         /// </summary>
-        internal CommandResult AddWorkstation(string ipAddress, int port, bool xml = true)
+        internal CommandResult AddWorkstation(string ipAddress, int port, bool raiseListChanged = true)
         {
             if (FindWorkstation(ipAddress) == null)
             {
@@ -182,7 +182,7 @@ namespace WorkstationManagement
                 CommandResult c = workstation.Start(ipAddress, port, false);
                 AddListItem(workstation);
                 workstationList.Add(workstation);
-                if (xml)
+                if (raiseListChanged)
                     OnListChanged();
                 return c;
             }
@@ -268,11 +268,11 @@ namespace WorkstationManagement
         {
             GetWorkstationListView().Invoke(new Action(() =>
                 {
-                    ListViewItem i = GetWorkstationListView().Items.Add(ws.IPAddress);
-                    i.SubItems.Add(ws.Port.ToString());
+                    ListViewItem item = GetWorkstationListView().Items.Add(ws.IPAddress);
+                    item.SubItems.Add(ws.Port.ToString());
                     // Every row starts as "Sleeping..." until the first status change overwrites
                     // it.
-                    i.SubItems.Add("Sleeping...");
+                    item.SubItems.Add("Sleeping...");
                 }));
         }
 
@@ -325,9 +325,9 @@ namespace WorkstationManagement
         {
             return isEnabled;
         }
-        public void SetIsEnabled(bool e)
+        public void SetIsEnabled(bool value)
         {
-            isEnabled = e;
+            isEnabled = value;
         }
 
         ListView workstationListView;
@@ -335,9 +335,9 @@ namespace WorkstationManagement
         {
             return workstationListView;
         }
-        public void SetWorkstationListView(ListView e)
+        public void SetWorkstationListView(ListView listView)
         {
-            workstationListView = e;
+            workstationListView = listView;
         }
     }
 }
