@@ -103,10 +103,10 @@ namespace Protocol
             {
                 return false;
             }
-            string[] numArray = address.Split(new char[] { '.' });
-            foreach (string str in numArray)
+            string[] parts = address.Split(new char[] { '.' });
+            foreach (string part in parts)
             {
-                if (Convert.ToInt32(str) > 0xff)
+                if (Convert.ToInt32(part) > 0xff)
                 {
                     return false;
                 }
@@ -146,10 +146,10 @@ namespace Protocol
         {
             // The device numbers memory slots from 0 and the model from 1, hence memory - 1.
             // ParsePluRecord adds the 1 back.
-            string s = string.Format(Strings.Get(0x40c), new object[] { plu.memory - 1, plu.prod_id, plu.price, plu.discount, plu.name, plu.barcode, (char)plu.unit, (char)plu.attrib, plu.tax, plu.change_price ? Strings.Get(0x48c) : Strings.Get(0x47e), plu.purchase_price, plu.stock, plu.point_order });
+            string record = string.Format(Strings.Get(0x40c), new object[] { plu.memory - 1, plu.prod_id, plu.price, plu.discount, plu.name, plu.barcode, (char)plu.unit, (char)plu.attrib, plu.tax, plu.change_price ? Strings.Get(0x48c) : Strings.Get(0x47e), plu.purchase_price, plu.stock, plu.point_order });
             // Code page 1256 matches EncodeFixedString, so names encode the same in text and
             // binary forms.
-            return Encoding.GetEncoding(0x4e8).GetBytes(s);
+            return Encoding.GetEncoding(0x4e8).GetBytes(record);
         }
 
         internal static byte[] EncodeIntAsText(int value)
@@ -231,22 +231,22 @@ namespace Protocol
                 text = text.Substring(0, length - 1);
             }
             byte[] bytes = Encoding.GetEncoding(0x4e8).GetBytes(text);
-            byte[] destinationArray = new byte[length];
+            byte[] field = new byte[length];
             for (int i = 0; i < length; i++)
             {
                 if (i < bytes.Length)
                 {
-                    destinationArray[i] = bytes[i];
+                    field[i] = bytes[i];
                 }
                 else
                 {
-                    destinationArray[i] = 0;
+                    field[i] = 0;
                 }
             }
             // Forces a terminator even when the encoded bytes fill the field, so a 30-byte name
             // keeps at most 29 bytes.
-            destinationArray[length - 1] = 0;
-            return destinationArray;
+            field[length - 1] = 0;
+            return field;
         }
 
         internal static byte CharToByte(char value)
@@ -278,26 +278,26 @@ namespace Protocol
 
         internal static Selvaren.Model.netPLU ParsePluRecord(string record)
         {
-            Selvaren.Model.netPLU uplu = new Selvaren.Model.netPLU();
+            Selvaren.Model.netPLU plu = new Selvaren.Model.netPLU();
             Match match = Regex.Match(record, Strings.Get(0x4e8));
             if (!match.Success)
             {
                 return null;
             }
             // Parsed records always get attrib 0x4E, because the text format carries no attribute.
-            uplu.attrib = 0x4e;
-            uplu.barcode = match.Groups[Strings.Get(0x668)].Value;
-            uplu.change_price = (match.Groups[Strings.Get(0x67a)].Value == Strings.Get(0x48c)) ? true : false;
-            uplu.discount = Convert.ToInt32(match.Groups[Strings.Get(0x696)].Value);
-            uplu.name = match.Groups[Strings.Get(0x3ae)].Value;
-            uplu.memory = Convert.ToInt32(match.Groups[Strings.Get(0x6aa)].Value) + 1;
-            uplu.price = Convert.ToInt32(match.Groups[Strings.Get(0x6c0)].Value);
-            uplu.purchase_price = Convert.ToInt32(match.Groups[Strings.Get(0x6ce)].Value);
-            uplu.prod_id = Convert.ToInt32(match.Groups[Strings.Get(0x6ee)].Value);
-            uplu.tax = Convert.ToByte(match.Groups[Strings.Get(0x706)].Value);
+            plu.attrib = 0x4e;
+            plu.barcode = match.Groups[Strings.Get(0x668)].Value;
+            plu.change_price = match.Groups[Strings.Get(0x67a)].Value == Strings.Get(0x48c);
+            plu.discount = Convert.ToInt32(match.Groups[Strings.Get(0x696)].Value);
+            plu.name = match.Groups[Strings.Get(0x3ae)].Value;
+            plu.memory = Convert.ToInt32(match.Groups[Strings.Get(0x6aa)].Value) + 1;
+            plu.price = Convert.ToInt32(match.Groups[Strings.Get(0x6c0)].Value);
+            plu.purchase_price = Convert.ToInt32(match.Groups[Strings.Get(0x6ce)].Value);
+            plu.prod_id = Convert.ToInt32(match.Groups[Strings.Get(0x6ee)].Value);
+            plu.tax = Convert.ToByte(match.Groups[Strings.Get(0x706)].Value);
             // Unit is the first character of its group and throws if that group is empty.
-            uplu.unit = (byte)match.Groups[Strings.Get(0x710)].Value[0];
-            return uplu;
+            plu.unit = (byte)match.Groups[Strings.Get(0x710)].Value[0];
+            return plu;
         }
 
         internal static bool TryParseIntPair(string text, out int first, out int second)
@@ -333,12 +333,12 @@ namespace Protocol
             // report is shorter than three.
             report = report.Substring(0, report.Length - 3);
             Match match;
-            string[] strArray = report.Split(new char[] { '\r' });
+            string[] lines = report.Split(new char[] { '\r' });
             // Starts at 1 so the first line is skipped. Lines that do not match are skipped
             // silently, and the method always returns true.
-            for (int index = 1; index < strArray.Length; index++)
+            for (int index = 1; index < lines.Length; index++)
             {
-                match = Regex.Match(strArray[index], Strings.Get(0x87a));
+                match = Regex.Match(lines[index], Strings.Get(0x87a));
                 if (match.Success)
                 {
                     Selvaren.Model.netDailyReportDetail item = new Selvaren.Model.netDailyReportDetail();

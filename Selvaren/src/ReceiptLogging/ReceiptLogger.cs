@@ -161,11 +161,11 @@ namespace ReceiptLogging{
 					{
 						// Existence is checked before AppendText, because AppendText creates the
 						// file and the check would then always succeed.
-						bool flag = File.Exists(ReceiptLogger.HeaderLogPath);
+						bool fileExisted = File.Exists(ReceiptLogger.HeaderLogPath);
 						ReceiptLogger.headerWriter = File.AppendText(ReceiptLogger.HeaderLogPath);
 						// The column heading goes only into a brand-new file; a file that already
 						// exists keeps its first line and is appended to.
-						if (!flag)
+						if (!fileExisted)
 						{
 							// Uses the same format string as QueueHeader, so the heading line
 							// lines up with the five header columns.
@@ -204,9 +204,9 @@ namespace ReceiptLogging{
 					{
 						// Same ordering as in FlushHeaders: check existence first, then open, then
 						// write the nine-column heading only for a new file.
-						bool flag = File.Exists(ReceiptLogger.DetailLogPath);
+						bool fileExisted = File.Exists(ReceiptLogger.DetailLogPath);
 						ReceiptLogger.detailWriter = File.AppendText(ReceiptLogger.DetailLogPath);
-						if (!flag)
+						if (!fileExisted)
 						{
 							ReceiptLogger.detailWriter.WriteLine(string.Format(Localization.Strings.Get(390), new object[]
 							{
@@ -300,24 +300,24 @@ namespace ReceiptLogging{
 			lock (ReceiptLogger.syncRoot)
 			{
 				// A null list throws here, inside the lock, and nothing is queued for that call.
-				foreach (Selvaren.Model.netReceiptDetail netReceiptDetail in details)
+				foreach (Selvaren.Model.netReceiptDetail detail in details)
 				{
 					// Rows with Unit 87 store Weight_quantity in thousandths and are logged
 					// divided by 1000, so 1250 is written as 1.25; all other rows log the raw
 					// value with a different format.
-					if (netReceiptDetail.Unit == 87)
+					if (detail.Unit == 87)
 					{
 						this.detailLines.Add(string.Format(Localization.Strings.Get(642), new object[]
 						{
 							this.Prefix,
 							System.DateTime.Now.ToString(),
-							netReceiptDetail.Serial_no,
-							netReceiptDetail.Receipt_no,
-							netReceiptDetail.Product_id,
-							netReceiptDetail.Name,
-							(float)netReceiptDetail.Weight_quantity / 1000f,
-							netReceiptDetail.Price,
-							netReceiptDetail.Total_price,
+							detail.Serial_no,
+							detail.Receipt_no,
+							detail.Product_id,
+							detail.Name,
+							detail.Weight_quantity / 1000f,
+							detail.Price,
+							detail.Total_price,
 							Localization.Strings.Get(730)
 						}));
 					}
@@ -327,13 +327,13 @@ namespace ReceiptLogging{
 						{
 							this.Prefix,
 							System.DateTime.Now.ToString(),
-							netReceiptDetail.Serial_no,
-							netReceiptDetail.Receipt_no,
-							netReceiptDetail.Product_id,
-							netReceiptDetail.Name,
-							netReceiptDetail.Weight_quantity,
-							netReceiptDetail.Price,
-							netReceiptDetail.Total_price,
+							detail.Serial_no,
+							detail.Receipt_no,
+							detail.Product_id,
+							detail.Name,
+							detail.Weight_quantity,
+							detail.Price,
+							detail.Total_price,
 							Localization.Strings.Get(818)
 						}));
 					}

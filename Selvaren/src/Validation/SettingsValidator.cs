@@ -39,19 +39,19 @@ namespace Validation
         internal static Selvaren.Net.CommandResult ValidatePrinterSetting(netPrinterSetting setting, out string message)
         {
             message = "";
-            foreach (string str in setting.FooterTitle)
+            foreach (string title in setting.FooterTitle)
             {
                 // 32-byte title fields give at most 31 characters, and the first line that is too
                 // long stops the check.
-                if (str.Length >= 0x20)
+                if (title.Length >= 0x20)
                 {
                     message = Strings.Get(0xaac) + 0x1f.ToString();
                     return Selvaren.Net.CommandResult.ExceptionError;
                 }
             }
-            foreach (string str in setting.HeaderTitle)
+            foreach (string title in setting.HeaderTitle)
             {
-                if (str.Length >= 0x20)
+                if (title.Length >= 0x20)
                 {
                     message = Strings.Get(0xaac) + 0x1f.ToString();
                     return Selvaren.Net.CommandResult.ExceptionError;
@@ -155,18 +155,18 @@ namespace Validation
             // list is sorted by memory.
             int memory = -1;
             message = "";
-            foreach (netPLU uplu in plus)
+            foreach (netPLU plu in plus)
             {
-                if (uplu.memory == memory)
+                if (plu.memory == memory)
                 {
                     // A duplicate returns before ValidatePlu runs, so message stays empty.
                     return Selvaren.Net.CommandResult.DuplicatedHotkey;
                 }
-                if ((result = ValidatePlu(uplu, out message)) != Selvaren.Net.CommandResult.OK)
+                if ((result = ValidatePlu(plu, out message)) != Selvaren.Net.CommandResult.OK)
                 {
                     return result;
                 }
-                memory = uplu.memory;
+                memory = plu.memory;
             }
             return Selvaren.Net.CommandResult.OK;
         }

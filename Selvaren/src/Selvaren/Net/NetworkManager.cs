@@ -15,7 +15,7 @@ namespace Selvaren.Net
     /// </summary>
     public static class NetworkManager
     {
-        static Thread tAll = null;
+        static Thread pollingThread = null;
         static bool isRunning, startInvoiceRec, invoiceProcessed;
         static object listLocker = new object();
         static int networkDelay, timeoutBypassCount;
@@ -65,7 +65,7 @@ namespace Selvaren.Net
             invoiceProcessed = startInvoiceRec = isRunning = false;
             SmallNetwork = false;
             workstationList = new List<Workstation>();
-            tAll = null;
+            pollingThread = null;
             TimeoutBypassCount = 1;
         }
 
@@ -97,15 +97,15 @@ namespace Selvaren.Net
         public static void StartNetworkManager()
         {
             // Only one polling thread is created; later calls do nothing until DisposeAll clears
-            // tAll.
-            if (tAll == null)
+            // pollingThread.
+            if (pollingThread == null)
             {
                 // Set before the thread starts, so a DisposeAll that comes first is not undone.
                 isRunning = true;
-                tAll = new Thread(new ThreadStart(ManageAllWorkstations));
+                pollingThread = new Thread(new ThreadStart(ManageAllWorkstations));
                 // A foreground thread keeps the process alive until DisposeAll stops the loop.
-                tAll.IsBackground = false;
-                tAll.Start();
+                pollingThread.IsBackground = false;
+                pollingThread.Start();
 
             }
         }
@@ -170,17 +170,17 @@ namespace Selvaren.Net
             try
             {
                 isRunning = startInvoiceRec = false;
-                if (tAll != null)
+                if (pollingThread != null)
                 {
                     // Waits at most about one NetworkDelay plus the current polling pass before
                     // the loop sees isRunning false.
-                    tAll.Join();
+                    pollingThread.Join();
                 }
 
             }
             finally
             {
-                tAll = null;
+                pollingThread = null;
                 for (int i = 0; i < WorkstationList.Count; i++)
                 {
                     WorkstationList[i].Dispose();

@@ -205,7 +205,7 @@ namespace Selvaren.Net
         /// <returns></returns>
         private string GetConnectAddress()
         {
-            return isDirectConnection ? Strings.Get(3468) : (string) ipAddress;
+            return isDirectConnection ? Strings.Get(3468) : ipAddress;
         }
 
         /// <summary>
@@ -1236,7 +1236,7 @@ namespace Selvaren.Net
 
             session.MarkPending();
 
-            if (response == string.Format(Strings.Get(3516), (Char)'J'))
+            if (response == string.Format(Strings.Get(3516), 'J'))
             {
                 return CommandResult.OK;
             }
@@ -1569,8 +1569,8 @@ namespace Selvaren.Net
                 return CommandResult.WorkstationUnavailable;
             }
 
-            setting.ColorLevel = (byte)1;
-            setting.PrintCount = (byte)1;
+            setting.ColorLevel = 1;
+            setting.PrintCount = 1;
 
             result = SettingsValidator.ValidatePrinterSetting(setting, out lastError);
             if (result != CommandResult.OK)
