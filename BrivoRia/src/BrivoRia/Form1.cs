@@ -400,17 +400,17 @@ namespace BrivoRia
             // Ping runs on the UI thread and contacts each checked terminal in turn, so the form
             // does not respond until every terminal answers or fails. Each call resets its out
             // values first, so a terminal that fails reports its own -1 and empty values.
-            string version = string.Empty;
-            string BarCod = string.Empty;
-            int time = 0;
+            string userName = string.Empty;
+            string userRole = string.Empty;
+            int workstationNo = 0;
             IList<Workstation> list = manager.GetCheckedWorkstations();
             if (list == null)
                 return;
             foreach (Workstation item in list)
             {
-                CommandResult s = item.SendPing(out time, out version, out BarCod);
+                CommandResult s = item.SendPing(out workstationNo, out userName, out userRole);
                 if (s == CommandResult.OK)
-                    AddLogWindows(item, string.Format("در زمان {0} ثانیه {1} و نسخه دیتابیس {2} و نسخه برنامه {3}", item.IPAddress, time, version, BarCod));
+                    AddLogWindows(item, string.Format("در زمان {0} ثانیه {1} و نسخه دیتابیس {2} و نسخه برنامه {3}", item.IPAddress, workstationNo, userName, userRole));
                 else
                     AddLogWindows(item, s.ToString());
             }
@@ -466,15 +466,15 @@ namespace BrivoRia
         private void btnVersion_Click(object sender, EventArgs e)
         {
             // Like ping, this blocks the UI thread while it queries each terminal.
-            int version = 0, versiondb = 0;
+            int version = 0, build = 0;
             IList<Workstation> list = manager.GetCheckedWorkstations();
             if (list == null)
                 return;
             foreach (Workstation item in list)
             {
-                CommandResult s = item.GetWorkstationSoftwareVersion(out version, out versiondb);
+                CommandResult s = item.GetWorkstationSoftwareVersion(out version, out build);
                 if (s == CommandResult.OK)
-                    AddLogWindows(item, string.Format("پیام فعال سازی {0} نسخه دیتابیس {1}", version, versiondb));
+                    AddLogWindows(item, string.Format("پیام فعال سازی {0} نسخه دیتابیس {1}", version, build));
                 else
                     AddLogWindows(item, s.ToString());
             }
@@ -547,22 +547,22 @@ namespace BrivoRia
                                         p.point_order = Utils.GetInt(r["KGS"],0);
                                         // KGS feeds both point_order, as an int, and change_price,
                                         // which is true only when the text is "true" in any case.
-                                        p.change_price = r["KGS"].ToString().ToLower().Equals("true")?true:false;
+                                        p.change_price = r["KGS"].ToString().ToLower().Equals("true");
 
-                                        p.attrib = (byte)78;
+                                        p.attrib = 78;
                                         string u = Utils.GetString(r[StringTable.ResourceStrings.Get(4778)],"");
                                         // Unit codes: "KG" gives 87, "PC" gives 81, and anything
                                         // else gives 65. The match is case-sensitive.
                                         if (u == "KG")
                                         {
-                                            p.unit = (byte)87;
+                                            p.unit = 87;
                                         }
                                         else if (u == "PC")
                                         {
-                                            p.unit = (byte)81;
+                                            p.unit = 81;
                                         }
                                         else
-                                            p.unit = (byte)65;
+                                            p.unit = 65;
                                         m_Change_List.Add(p);
                                     }
                                 }

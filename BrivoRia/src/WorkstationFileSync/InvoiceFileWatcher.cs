@@ -187,7 +187,7 @@ namespace WorkstationFileSync
         {
             bool isMustStart;
             // Each send overwrites it with the count that workstation took.
-            int memory = 0;
+            int count = 0;
             try
             {
                 foreach (string ip in ips)
@@ -208,7 +208,7 @@ namespace WorkstationFileSync
                     }
                     try
                     {
-                        CommandResult cmdRes = work.SendPLUAll(lst.ToList<netPLU>(), out memory);
+                        CommandResult cmdRes = work.SendPLUAll(lst.ToList<netPLU>(), out count);
                         if (cmdRes != CommandResult.OK)
                         {
                             if (cmdRes == CommandResult.ExceptionError)
@@ -415,24 +415,24 @@ namespace WorkstationFileSync
         /// </summary>
         private netPLU ParseToPLU(string s)
         {
-            netPLU lst = new netPLU();
+            netPLU plu = new netPLU();
             string[] members = s.Split(',');
-            lst.memory = Convert.ToInt32(members[0]);
-            lst.prod_id = Convert.ToInt32(members[1]);
-            lst.name = members[2];
-            lst.barcode = members[3];
-            lst.price = Convert.ToInt32(members[4]);
-            lst.purchase_price = Convert.ToInt32(members[5]);
-            lst.tax = Convert.ToByte(members[6]);
-            lst.stock = Convert.ToInt32(members[7]);
-            lst.point_order = Convert.ToInt32(members[8]);
-            lst.change_price = members[9].ToUpper() == "YES" ? true : false;
+            plu.memory = Convert.ToInt32(members[0]);
+            plu.prod_id = Convert.ToInt32(members[1]);
+            plu.name = members[2];
+            plu.barcode = members[3];
+            plu.price = Convert.ToInt32(members[4]);
+            plu.purchase_price = Convert.ToInt32(members[5]);
+            plu.tax = Convert.ToByte(members[6]);
+            plu.stock = Convert.ToInt32(members[7]);
+            plu.point_order = Convert.ToInt32(members[8]);
+            plu.change_price = members[9].ToUpper() == "YES";
             // The unit takes the char code of the field's first character, cast to a byte; an
             // empty field throws.
-            lst.unit = (byte)members[10][0];
-            lst.attrib = 78;
+            plu.unit = (byte)members[10][0];
+            plu.attrib = 78;
 
-            return lst;
+            return plu;
         }
 
         /// <summary>
@@ -441,20 +441,20 @@ namespace WorkstationFileSync
         /// </summary>
         private netUser ParseToUser(string s)
         {
-            netUser lst = new netUser();
+            netUser user = new netUser();
             string[] members = s.Split(',');
-            lst.UserName = members[0];
-            lst.Password = members[1];
+            user.UserName = members[0];
+            user.Password = members[1];
             if (members[2].ToUpper().Equals("YES"))
             {
-                lst.Role = Selvaren.Model.ConstDefines.UserRole.AdminUser;
+                user.Role = Selvaren.Model.ConstDefines.UserRole.AdminUser;
             }
             else
             {
-                lst.Role = Selvaren.Model.ConstDefines.UserRole.NormalUser;
+                user.Role = Selvaren.Model.ConstDefines.UserRole.NormalUser;
             }
 
-            return lst;
+            return user;
         }
 
         /// <summary>
