@@ -953,17 +953,26 @@ namespace Selvaren.Net
             return true;
         }
 
+        /// <summary>
+        /// A packet of its own for one command, begun with the "@#@" head and the command byte.
+        /// </summary>
+        private static InvoiceSession NewCommandSession(byte command)
+        {
+            InvoiceSession commandSession = new InvoiceSession();
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add((Byte)'#');
+            commandSession.GetBuffer().Add((Byte)'@');
+            commandSession.GetBuffer().Add(command);
+            return commandSession;
+        }
+
         private CommandResult SendTextCommand(byte command, String text, out String response)
         {
             response = string.Empty;
             session.ResetSession();
             // Each command builds its own packet, so a command on another thread cannot reset
             // or fill it while it is sent.
-            InvoiceSession commandSession = new InvoiceSession();
-            commandSession.GetBuffer().Add((Byte)'@');
-            commandSession.GetBuffer().Add((Byte)'#');
-            commandSession.GetBuffer().Add((Byte)'@');
-            commandSession.GetBuffer().Add(command);
+            InvoiceSession commandSession = NewCommandSession(command);
             commandSession.GetBuffer().AddRange(Encoding.GetEncoding(1256).GetBytes(text));
             session.SetState(ChannelState.Send);
 
@@ -974,11 +983,7 @@ namespace Selvaren.Net
         {
             response = string.Empty;
             session.ResetSession();
-            InvoiceSession commandSession = new InvoiceSession();
-            commandSession.GetBuffer().Add((Byte)'@');
-            commandSession.GetBuffer().Add((Byte)'#');
-            commandSession.GetBuffer().Add((Byte)'@');
-            commandSession.GetBuffer().Add(command);
+            InvoiceSession commandSession = NewCommandSession(command);
             session.SetState(ChannelState.Send);
             return SendPacket(commandSession, true, out response);
         }
@@ -987,11 +992,7 @@ namespace Selvaren.Net
         {
             response = string.Empty;
             session.ResetSession();
-            InvoiceSession commandSession = new InvoiceSession();
-            commandSession.GetBuffer().Add((Byte)'@');
-            commandSession.GetBuffer().Add((Byte)'#');
-            commandSession.GetBuffer().Add((Byte)'@');
-            commandSession.GetBuffer().Add(command);
+            InvoiceSession commandSession = NewCommandSession(command);
             commandSession.GetBuffer().AddRange(data);
             session.SetState(ChannelState.Send);
             return SendPacket(commandSession, true, out response);
@@ -1001,13 +1002,7 @@ namespace Selvaren.Net
         {
             response = "";
 
-            InvoiceSession blockSession =
-                new InvoiceSession();
-
-            blockSession.GetBuffer().Add((Byte)'@');
-            blockSession.GetBuffer().Add((Byte)'#');
-            blockSession.GetBuffer().Add((Byte)'@');
-            blockSession.GetBuffer().Add(command);
+            InvoiceSession blockSession = NewCommandSession(command);
             blockSession.GetBuffer().AddRange(PacketCodec.EncodeIntAsText(blockIndex));
             blockSession.GetBuffer().Add((Byte)'\n');
             blockSession.GetBuffer().AddRange(data);
