@@ -185,14 +185,12 @@ namespace WorkstationFileSync
         /// </summary>
         private void SendPluAll(string[] ips, netPLU[] lst)
         {
-            bool isMustStart;
             // Each send overwrites it with the count that workstation took.
             int count = 0;
             try
             {
                 foreach (string ip in ips)
                 {
-                    isMustStart = false;
                     Workstation work = WorkstationManager.WorkstationList.Find(w => w.IPAddress == ip);
                     if (work == null)
                     {
@@ -201,12 +199,7 @@ namespace WorkstationFileSync
                         RaiseMessage(string.Format("دستگاه با ایپی {0} یافت نشد", ip));
                         continue;
                     }
-                    if (work.WorkstationStatus == WorkstationStatus.ReadingInvoices)
-                    {
-                        isMustStart = true;
-                        work.StopReadingInvoice();
-                    }
-                    try
+                    SendWithReadingPaused(work, () =>
                     {
                         CommandResult cmdRes = work.SendPLUAll(lst.ToList<netPLU>(), out count);
                         if (cmdRes != CommandResult.OK)
@@ -218,18 +211,7 @@ namespace WorkstationFileSync
                         }
                         else
                             RaiseMessage(string.Format("ارسال کالاها به آدرس {0} نتیجه {1}", ip, cmdRes.ToString()));
-                    }
-                    catch (Exception ex)
-                    {
-                        RaiseMessage(ex.Message);
-                    }
-                    finally
-                    {
-                        if (isMustStart)
-                        {
-                            work.StartReadingInvoice();
-                        }
-                    }
+                    });
                 }
             }
             catch (Exception ex)
@@ -248,19 +230,13 @@ namespace WorkstationFileSync
             {
                 foreach (string ip in ips)
                 {
-                    bool isMustStart = false;
                     Workstation work = WorkstationManager.WorkstationList.Find(w => w.IPAddress == ip);
                     if (work == null)
                     {
                         RaiseMessage(string.Format("دستگاه با ایپی {0} یافت نشد", ip));
                         continue;
                     }
-                    if (work.WorkstationStatus == WorkstationStatus.ReadingInvoices)
-                    {
-                        isMustStart = true;
-                        work.StopReadingInvoice();
-                    }
-                    try
+                    SendWithReadingPaused(work, () =>
                     {
                         foreach (netPLU p in lst)
                         {
@@ -275,18 +251,7 @@ namespace WorkstationFileSync
                             else
                                 RaiseMessage(string.Format("کالا {0} به آدرس {1} نتیجه ارسال {2}", p.memory, ip, cmdRes.ToString()));
                         }
-                    }
-                    catch (Exception ex)
-                    {
-                        RaiseMessage(ex.Message);
-                    }
-                    finally
-                    {
-                        if (isMustStart)
-                        {
-                            work.StartReadingInvoice();
-                        }
-                    }
+                    });
                 }
             }
             catch (Exception ex)
@@ -304,38 +269,50 @@ namespace WorkstationFileSync
             {
                 foreach (string ip in ips)
                 {
-                    bool isMustStart = false;
                     Workstation work = WorkstationManager.WorkstationList.Find(w => w.IPAddress == ip);
                     if (work == null)
                     {
                         continue;
                     }
-                    if (work.WorkstationStatus == WorkstationStatus.ReadingInvoices)
-                    {
-                        isMustStart = true;
-                        work.StopReadingInvoice();
-                    }
-                    try
+                    SendWithReadingPaused(work, () =>
                     {
                         CommandResult cmdRes = work.SendUserList(users.ToList<netUser>());
                         RaiseMessage(string.Format("آدرس {0} نتیجه ارسال {1}", ip, cmdRes.ToString()));
-                    }
-                    catch (Exception ex)
-                    {
-                        RaiseMessage(ex.Message);
-                    }
-                    finally
-                    {
-                        if (isMustStart)
-                        {
-                            work.StartReadingInvoice();
-                        }
-                    }
+                    });
                 }
             }
             catch (Exception ex)
             {
                 RaiseMessage(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Pauses invoice reading on a workstation that is reading, runs the send, reports a send
+        /// that throws, and resumes reading whatever the send did.
+        /// </summary>
+        private void SendWithReadingPaused(Workstation work, Action send)
+        {
+            bool isMustStart = false;
+            if (work.WorkstationStatus == WorkstationStatus.ReadingInvoices)
+            {
+                isMustStart = true;
+                work.StopReadingInvoice();
+            }
+            try
+            {
+                send();
+            }
+            catch (Exception ex)
+            {
+                RaiseMessage(ex.Message);
+            }
+            finally
+            {
+                if (isMustStart)
+                {
+                    work.StartReadingInvoice();
+                }
             }
         }
 
