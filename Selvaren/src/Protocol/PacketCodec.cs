@@ -117,29 +117,30 @@ namespace Protocol
         internal static Selvaren.Model.netNetworkSetting ReadNetworkSetting(BinaryReader reader)
         {
             Selvaren.Model.netNetworkSetting setting = new Selvaren.Model.netNetworkSetting();
-            // Mirrors NetworkSettingToBytes field for field: code page 1256, with the zero padding
-            // trimmed off.
-            byte[] bytes = reader.ReadBytes(0x10);
-            setting._server_ip = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
-            bytes = reader.ReadBytes(4);
+            // Mirrors NetworkSettingToBytes field for field.
+            setting._server_ip = ReadFixedString(reader, 0x10);
+            byte[] bytes = reader.ReadBytes(4);
             // Only the low three of the four port bytes are used. Bytes 0x50,0x00,0x00,0x00 give
             // 80.
             setting._port = (bytes[0] + (bytes[1] * 0x100)) + (bytes[2] * 0x10000);
-            bytes = reader.ReadBytes(20);
-            setting._ssid = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
-            bytes = reader.ReadBytes(0x10);
-            setting._security_mode = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
-            bytes = reader.ReadBytes(0x10);
-            setting._encrypt_type = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
-            bytes = reader.ReadBytes(20);
-            setting._wskey = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
-            bytes = reader.ReadBytes(0x10);
-            setting._local_ip = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
-            bytes = reader.ReadBytes(0x10);
-            setting._network_ip_mask = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
-            bytes = reader.ReadBytes(0x10);
-            setting._defult_getway = Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
+            setting._ssid = ReadFixedString(reader, 20);
+            setting._security_mode = ReadFixedString(reader, 0x10);
+            setting._encrypt_type = ReadFixedString(reader, 0x10);
+            setting._wskey = ReadFixedString(reader, 20);
+            setting._local_ip = ReadFixedString(reader, 0x10);
+            setting._network_ip_mask = ReadFixedString(reader, 0x10);
+            setting._defult_getway = ReadFixedString(reader, 0x10);
             return setting;
+        }
+
+        /// <summary>
+        /// Reads a fixed-width text field as EncodeFixedString writes it: code page 1256, with the
+        /// zero padding trimmed off.
+        /// </summary>
+        private static string ReadFixedString(BinaryReader reader, int length)
+        {
+            byte[] bytes = reader.ReadBytes(length);
+            return Encoding.GetEncoding(0x4e8).GetString(bytes, 0, bytes.Length).TrimEnd('\0');
         }
 
         internal static byte[] FormatPluRecord(Selvaren.Model.netPLU plu)
